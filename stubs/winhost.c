@@ -5,6 +5,8 @@
 #include <stdio.h>
 #include <stdlib.h>
 #include <malloc.h>
+#include <ctype.h>
+#include <dlfcn.h>
 #include <string.h>
 #include <strings.h>
 #include <stdint.h>
@@ -81,8 +83,15 @@ static const char *res_id(const char *n, char *buf) {
     if ((uintptr_t)n < 65536) { sprintf(buf, "%u", (unsigned)(uintptr_t)n); return buf; }
     return n;
 }
+API void *FindResourceA(void *h, const char *name, const char *type);
 API void *FindResourceA(void *h, const char *name, const char *type) {
-    char a[16], b[16]; const char *dir = getenv("WINHOST_RESOURCES"); if (!dir) dir = "resources";
+    char a[16], b[16], here[512]; const char *dir = getenv("WINHOST_RESOURCES");
+    if (!dir) { /* beside this library */
+        Dl_info info; dladdr((void *)FindResourceA, &info);
+        snprintf(here, sizeof here, "%s", info.dli_fname); char *slash = strrchr(here, '/');
+        if (slash) strcpy(slash, "/resources"); else strcpy(here, "resources");
+        dir = here;
+    }
     res_t *r = malloc(sizeof *r);
     snprintf(r->path, sizeof r->path, "%s/%s/%s", dir, res_id(type, b), res_id(name, a));
     if (access(r->path, R_OK)) { free(r); last_error = 1814; return NULL; }
@@ -242,3 +251,97 @@ API char *ConvertBSTRToString(const WCHAR *s) {
     WideCharToMultiByte(0, 0, s, n, d, n, NULL, NULL); return d;
 }
 API void _com_issue_error(int32_t hr) { fprintf(stderr, "_com_error 0x%08x\n", hr); abort(); }
+
+/* ---- OLEAUT32 type libraries: the module's resource TYPELIB 1, in text:
+ *   library {GUID}        then for each interface:   interface {GUID} NAME
+ *   DISPID NAME           (one line for each of the interface's methods) ---- */
+typedef struct { uint8_t g[16]; } guid_t;
+typedef struct { char name[64]; int32_t id; } member_t;
+typedef struct { void **vt; int ref; guid_t iid; char name[64]; int n; member_t m[32]; } typeinfo_t;
+typedef struct { void **vt; int ref; guid_t libid; int n; typeinfo_t *info[8]; } typelib_t;
+static int parse_guid(const char *s, guid_t *g) {
+    unsigned d1, d2, d3, b[8];
+    if (sscanf(s, "{%8x-%4x-%4x-%2x%2x-%2x%2x%2x%2x%2x%2x}", &d1, &d2, &d3, &b[0], &b[1], &b[2], &b[3], &b[4], &b[5], &b[6], &b[7]) != 11) return 0;
+    uint16_t w2 = (uint16_t)d2, w3 = (uint16_t)d3; memcpy(g->g, &d1, 4); memcpy(g->g + 4, &w2, 2); memcpy(g->g + 6, &w3, 2);
+    for (int i = 0; i < 8; i++) g->g[8 + i] = (uint8_t)b[i];
+    return 1;
+}
+static int E_NOTIMPL_(void *self) { return (int)0x80004001; }
+API int tl_qi(void **self, const guid_t *iid, void **out) { *out = self; ((int *)self)[1]++; return 0; }
+API uint32_t tl_addref(void **self) { return (uint32_t)++((int *)self)[1]; }
+API uint32_t ti_release(typeinfo_t *t) { int r = --t->ref; if (!r) free(t); return (uint32_t)r; }
+API uint32_t tl_release(typelib_t *l) {
+    int r = --l->ref; if (r) return (uint32_t)r;
+    for (int i = 0; i < l->n; i++) ti_release(l->info[i]);
+    free(l); return 0;
+}
+API uint32_t tl_count(typelib_t *l) { return (uint32_t)l->n; }
+API int tl_info(typelib_t *l, uint32_t i, typeinfo_t **out) {
+    if (i >= (uint32_t)l->n) return (int)0x8002802B;
+    *out = l->info[i]; l->info[i]->ref++; return 0;
+}
+API int tl_info_of_guid(typelib_t *l, const guid_t *g, typeinfo_t **out) {
+    for (int i = 0; i < l->n; i++) if (!memcmp(&l->info[i]->iid, g, 16)) return tl_info(l, (uint32_t)i, out);
+    *out = NULL; return (int)0x8002802B;
+}
+static int name_eq(const WCHAR *w, const char *a) {
+    for (; *w && *a; w++, a++) if (tolower(*w < 128 ? *w : 0) != tolower((unsigned char)*a)) return 0;
+    return !*w && !*a;
+}
+API int ti_ids(typeinfo_t *t, WCHAR **names, uint32_t n, int32_t *ids) {
+    int hr = 0;
+    for (uint32_t k = 0; k < n; k++) {
+        ids[k] = -1;
+        if (k == 0) { for (int i = 0; i < t->n; i++) if (name_eq(names[0], t->m[i].name)) ids[0] = t->m[i].id; }
+        if (ids[k] == -1) hr = (int)0x80020006;
+    }
+    return hr;
+}
+static WCHAR *bstr_of(const char *s) { WCHAR w[64]; int i = 0; for (; s[i] && i < 63; i++) w[i] = (unsigned char)s[i]; w[i] = 0; return SysAllocString(w); }
+API int ti_doc(typeinfo_t *t, int32_t id, WCHAR **name, WCHAR **doc, uint32_t *ctx, WCHAR **help) {
+    const char *found = id == -1 ? t->name : NULL;
+    for (int i = 0; i < t->n && !found; i++) if (t->m[i].id == id) found = t->m[i].name;
+    if (!found) return (int)0x8002802B;
+    if (name) *name = bstr_of(found); if (doc) *doc = NULL; if (ctx) *ctx = 0; if (help) *help = NULL;
+    return 0;
+}
+static void *tl_vt[13] = { tl_qi, tl_addref, tl_release, tl_count, tl_info, E_NOTIMPL_, tl_info_of_guid,
+    E_NOTIMPL_, E_NOTIMPL_, E_NOTIMPL_, E_NOTIMPL_, E_NOTIMPL_, E_NOTIMPL_ };
+static void *ti_vt[22] = { tl_qi, tl_addref, ti_release, E_NOTIMPL_, E_NOTIMPL_, E_NOTIMPL_, E_NOTIMPL_, E_NOTIMPL_,
+    E_NOTIMPL_, E_NOTIMPL_, ti_ids, E_NOTIMPL_, ti_doc, E_NOTIMPL_, E_NOTIMPL_, E_NOTIMPL_, E_NOTIMPL_, E_NOTIMPL_,
+    E_NOTIMPL_, E_NOTIMPL_, E_NOTIMPL_, E_NOTIMPL_ };
+static typelib_t *read_typelib(const char *text) {
+    typelib_t *l = calloc(1, sizeof *l); l->vt = tl_vt; l->ref = 1;
+    char line[256]; int have_lib = 0;
+    while (text && *text) {
+        size_t k = strcspn(text, "\r\n"); snprintf(line, sizeof line, "%.*s", (int)(k < 255 ? k : 255), text);
+        text += k; text += strspn(text, "\r\n");
+        char a[64], b[64];
+        if (sscanf(line, "library %63s", a) == 1 && parse_guid(a, &l->libid)) have_lib = 1;
+        else if (sscanf(line, "interface %63s %63s", a, b) == 2 && l->n < 8) {
+            typeinfo_t *t = calloc(1, sizeof *t); t->vt = ti_vt; t->ref = 1;
+            if (!parse_guid(a, &t->iid)) { free(t); continue; }
+            snprintf(t->name, sizeof t->name, "%s", b); l->info[l->n++] = t;
+        } else if (l->n && sscanf(line, "%d %63s", (int *)&l->info[l->n - 1]->m[l->info[l->n - 1]->n].id, a) == 2 && l->info[l->n - 1]->n < 32) {
+            typeinfo_t *t = l->info[l->n - 1]; snprintf(t->m[t->n++].name, 64, "%s", a);
+        }
+    }
+    if (!have_lib) { tl_release(l); return NULL; }
+    return l;
+}
+API int LoadTypeLib(const WCHAR *path, typelib_t **out) {
+    char p[512]; int i = 0; for (; path[i] && i < 511; i++) p[i] = (char)path[i]; p[i] = 0;
+    FILE *f = fopen(p, "rb"); if (!f) return (int)0x80029C4A;
+    char *d = calloc(1, 65536); fread(d, 1, 65535, f); fclose(f);
+    *out = read_typelib(d); free(d);
+    return *out ? 0 : (int)0x80029C4A;
+}
+API int LoadRegTypeLib(const guid_t *libid, uint16_t maj, uint16_t min, uint32_t lcid, typelib_t **out) {
+    *out = NULL;
+    res_t *r = FindResourceA(MODULE_HANDLE, (const char *)(uintptr_t)1, "TYPELIB");
+    if (!r) return (int)0x8002801D;
+    char *d = LoadResource(MODULE_HANDLE, r); free(r);
+    typelib_t *l = read_typelib(d); free(d);
+    if (!l || memcmp(&l->libid, libid, 16)) { if (l) tl_release(l); return (int)0x8002801D; }
+    *out = l; return 0;
+}
