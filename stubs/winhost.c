@@ -74,8 +74,13 @@ API int WideCharToMultiByte(uint32_t cp, uint32_t fl, const WCHAR *s, int n, cha
 API void *GetModuleHandleA(const char *n) { return MODULE_HANDLE; }
 API void *GetModuleHandleW(const WCHAR *n) { return MODULE_HANDLE; }
 API uint32_t GetModuleFileNameA(void *h, char *buf, uint32_t size) {
-    const char *p = getenv("WINHOST_MODULE"); if (!p) p = "Security.dll";
-    snprintf(buf, size, "%s", p); return (uint32_t)strlen(buf);
+    const char *p = getenv("WINHOST_MODULE");
+    if (p) snprintf(buf, size, "%s", p);
+    else { /* Security.dll beside this library */
+        Dl_info info; dladdr((void *)GetModuleFileNameA, &info); snprintf(buf, size, "%s", info.dli_fname);
+        char *slash = strrchr(buf, '/'); if (slash && (size_t)(slash - buf) + 14 < size) strcpy(slash + 1, "Security.dll");
+    }
+    return (uint32_t)strlen(buf);
 }
 /* Resources: file RESOURCES/<type>/<name> beside the module (WINHOST_RESOURCES). */
 typedef struct { char path[512]; } res_t;
@@ -344,4 +349,104 @@ API int LoadRegTypeLib(const guid_t *libid, uint16_t maj, uint16_t min, uint32_t
     typelib_t *l = read_typelib(d); free(d);
     if (!l || memcmp(&l->libid, libid, 16)) { if (l) tl_release(l); return (int)0x8002801D; }
     *out = l; return 0;
+}
+
+/* ---- ADVAPI32 registry: keys and values kept in a plain file (WINHOST_REGISTRY, default
+ * registry.txt beside this library), read before and written after each change, so that one
+ * run's writes are seen by the next. A line is "K<TAB>path" or "V<TAB>path<TAB>name<TAB>type<TAB>hex". ---- */
+typedef struct { char path[1024]; } hkey_t;
+typedef struct { char kind; char *path, *name; uint32_t type; char *hex; } regline_t;
+static regline_t *reg; static int nreg;
+static const char *reg_file(void) {
+    static char here[512]; const char *p = getenv("WINHOST_REGISTRY"); if (p) return p;
+    Dl_info info; dladdr((void *)reg_file, &info); snprintf(here, sizeof here, "%s", info.dli_fname);
+    char *slash = strrchr(here, '/'); if (slash) strcpy(slash + 1, "registry.txt"); else strcpy(here, "registry.txt");
+    return here;
+}
+static void reg_load(void) {
+    for (int i = 0; i < nreg; i++) { free(reg[i].path); free(reg[i].name); free(reg[i].hex); }
+    free(reg); reg = NULL; nreg = 0;
+    FILE *f = fopen(reg_file(), "r"); if (!f) return;
+    char line[4096];
+    while (fgets(line, sizeof line, f)) {
+        line[strcspn(line, "\n")] = 0; char *save, *kind = strtok_r(line, "\t", &save), *path = strtok_r(NULL, "\t", &save);
+        if (!kind || !path) continue;
+        reg = realloc(reg, (nreg + 1) * sizeof *reg); regline_t *r = &reg[nreg++]; memset(r, 0, sizeof *r);
+        r->kind = kind[0]; r->path = strdup(path);
+        if (r->kind == 'V') { char *n = strtok_r(NULL, "\t", &save), *t = strtok_r(NULL, "\t", &save), *h = strtok_r(NULL, "\t", &save);
+            r->name = strdup(n && strcmp(n, "@") ? n : ""); r->type = t ? (uint32_t)atoi(t) : 1; r->hex = strdup(h ? h : ""); }
+    }
+    fclose(f);
+}
+static void reg_save(void) {
+    FILE *f = fopen(reg_file(), "w"); if (!f) return;
+    for (int i = 0; i < nreg; i++) if (reg[i].kind == 'K') fprintf(f, "K\t%s\n", reg[i].path);
+        else if (reg[i].kind == 'V') fprintf(f, "V\t%s\t%s\t%u\t%s\n", reg[i].path, *reg[i].name ? reg[i].name : "@", reg[i].type, reg[i].hex);
+    fclose(f);
+}
+static int reg_find(const char *path) { for (int i = 0; i < nreg; i++) if (reg[i].kind == 'K' && !strcasecmp(reg[i].path, path)) return i; return -1; }
+static int key_path(uintptr_t h, const char *sub, char *out) {
+    const char *root = h == 0x80000000u ? "HKEY_CLASSES_ROOT" : h == 0x80000001u ? "HKEY_CURRENT_USER" : h == 0x80000002u ? "HKEY_LOCAL_MACHINE" : h == 0x80000003u ? "HKEY_USERS" : NULL;
+    if (!root && h < 0x10000) return 6;
+    snprintf(out, 1024, "%s%s%s", root ? root : ((hkey_t *)h)->path, sub && *sub ? "\\" : "", sub ? sub : "");
+    return 0;
+}
+static void *open_handle(const char *path) { hkey_t *k = malloc(sizeof *k); snprintf(k->path, sizeof k->path, "%s", path); return k; }
+API int32_t RegCreateKeyExA(void *h, const char *sub, uint32_t r, char *cls, uint32_t opt, uint32_t sam, void *sa, void **out, uint32_t *disp) {
+    char path[1024]; if (key_path((uintptr_t)h, sub, path)) return 6;
+    reg_load(); int created = 0;
+    for (char *p = path; ; p++) if (*p == '\\' || !*p) { char c = *p; *p = 0;
+        if (strchr(path, '\\') && reg_find(path) < 0) { reg = realloc(reg, (nreg + 1) * sizeof *reg); memset(&reg[nreg], 0, sizeof *reg); reg[nreg].kind = 'K'; reg[nreg++].path = strdup(path); created = 1; }
+        *p = c; if (!c) break; }
+    if (created) reg_save();
+    if (disp) *disp = created ? 1 : 2; *out = open_handle(path); return 0;
+}
+API int32_t RegOpenKeyExA(void *h, const char *sub, uint32_t opt, uint32_t sam, void **out) {
+    char path[1024]; if (key_path((uintptr_t)h, sub, path)) return 6;
+    reg_load(); if (strchr(path, '\\') && reg_find(path) < 0) return 2;
+    *out = open_handle(path); return 0;
+}
+API int32_t RegCloseKey(void *h) { if ((uintptr_t)h >= 0x80000000u && (uintptr_t)h <= 0x80000003u) return 0; free(h); return 0; }
+API int32_t RegSetValueExA(hkey_t *h, const char *name, uint32_t r, uint32_t type, const uint8_t *data, uint32_t n) {
+    char path[1024]; if (key_path((uintptr_t)h, NULL, path)) return 6;
+    reg_load(); if (reg_find(path) < 0) return 2;
+    char *hex = malloc(n * 2 + 1); for (uint32_t i = 0; i < n; i++) sprintf(hex + i * 2, "%02x", data[i]); hex[n * 2] = 0;
+    int i = 0; for (; i < nreg; i++) if (reg[i].kind == 'V' && !strcasecmp(reg[i].path, path) && !strcasecmp(reg[i].name, name ? name : "")) break;
+    if (i == nreg) { reg = realloc(reg, (nreg + 1) * sizeof *reg); memset(&reg[nreg], 0, sizeof *reg); reg[nreg].kind = 'V'; reg[nreg].path = strdup(path); reg[nreg++].name = strdup(name ? name : ""); }
+    else free(reg[i].hex);
+    reg[i].type = type; reg[i].hex = hex; reg_save(); return 0;
+}
+API int32_t RegDeleteValueA(hkey_t *h, const char *name) {
+    char path[1024]; if (key_path((uintptr_t)h, NULL, path)) return 6;
+    reg_load(); for (int i = 0; i < nreg; i++) if (reg[i].kind == 'V' && !strcasecmp(reg[i].path, path) && !strcasecmp(reg[i].name, name ? name : "")) { reg[i].kind = 0; reg_save(); return 0; }
+    return 2;
+}
+static int direct_children(const char *path, int index, char *name) {
+    size_t n = strlen(path); int k = 0;
+    for (int i = 0; i < nreg; i++) if (reg[i].kind == 'K' && strlen(reg[i].path) > n + 1 && !strncasecmp(reg[i].path, path, n) && reg[i].path[n] == '\\' && !strchr(reg[i].path + n + 1, '\\')) {
+        if (k == index && name) strcpy(name, reg[i].path + n + 1); k++; }
+    return k;
+}
+API int32_t RegDeleteKeyA(void *h, const char *sub) {
+    char path[1024]; if (key_path((uintptr_t)h, sub, path)) return 6;
+    reg_load(); int i = reg_find(path); if (i < 0) return 2;
+    if (direct_children(path, -1, NULL)) return 5;
+    reg[i].kind = 0; for (int j = 0; j < nreg; j++) if (reg[j].kind == 'V' && !strcasecmp(reg[j].path, path)) reg[j].kind = 0;
+    reg_save(); return 0;
+}
+API int32_t RegEnumKeyExA(void *h, uint32_t index, char *name, uint32_t *len, uint32_t *r, char *cls, uint32_t *cl, void *ft) {
+    char path[1024], found[1024]; if (key_path((uintptr_t)h, NULL, path)) return 6;
+    reg_load(); if ((int)index >= direct_children(path, -1, NULL)) return 259;
+    direct_children(path, (int)index, found); if (strlen(found) + 1 > *len) return 234;
+    strcpy(name, found); *len = (uint32_t)strlen(found); return 0;
+}
+API int32_t RegQueryInfoKeyA(void *h, char *cls, uint32_t *cl, uint32_t *r, uint32_t *subkeys, uint32_t *maxsub, uint32_t *maxcls, uint32_t *values, uint32_t *maxname, uint32_t *maxdata, uint32_t *sd, void *ft) {
+    char path[1024]; if (key_path((uintptr_t)h, NULL, path)) return 6;
+    reg_load(); if (subkeys) *subkeys = (uint32_t)direct_children(path, -1, NULL);
+    if (values) { *values = 0; for (int i = 0; i < nreg; i++) if (reg[i].kind == 'V' && !strcasecmp(reg[i].path, path)) ++*values; }
+    if (maxsub) *maxsub = 255; if (maxcls) *maxcls = 0; if (maxname) *maxname = 255; if (maxdata) *maxdata = 4096;
+    return 0;
+}
+API int32_t RegQueryInfoKeyW(void *h, WCHAR *cls, uint32_t *cl, uint32_t *r, uint32_t *subkeys, uint32_t *maxsub, uint32_t *maxcls, uint32_t *values, uint32_t *maxname, uint32_t *maxdata, uint32_t *sd, void *ft) {
+    return RegQueryInfoKeyA(h, NULL, NULL, r, subkeys, maxsub, maxcls, values, maxname, maxdata, sd, ft);
 }

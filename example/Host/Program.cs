@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Runtime.InteropServices;
 
 // The start example: a COM host's part, calling the module's entry points in a host's order.
@@ -9,6 +10,7 @@ internal static unsafe class Program
         Console.WriteLine("IntPtr.Size: " + IntPtr.Size);
         Console.WriteLine("DllMain(attach): " + Module1.DllMain(null, 1, null));
         Console.WriteLine("DllRegisterServer: " + Hr(Module1.DllRegisterServer()));
+        PrintRegistry();
 
         UseObject();
 
@@ -33,6 +35,7 @@ internal static unsafe class Program
 
         Console.WriteLine("DllCanUnloadNow: " + Hr(Module1.DllCanUnloadNow()));
         Console.WriteLine("DllUnregisterServer: " + Hr(Module1.DllUnregisterServer()));
+        PrintRegistry();
         Console.WriteLine("DllMain(detach): " + Module1.DllMain(null, 0, null));
 
         return 0;
@@ -86,6 +89,34 @@ internal static unsafe class Program
         ((delegate* unmanaged[Stdcall]<void*, IntPtr*, int>)Slot(link, 10))(link, &entire);
         Console.Write("GetEntireResponse:\n" + Marshal.PtrToStringBSTR(entire));
         Console.WriteLine("Release: " + ((delegate* unmanaged[Stdcall]<void*, uint>)Slot(link, 2))(link));
+    }
+
+    // The stand-in registry's file: the keys and values that name the class.
+    private static void PrintRegistry()
+    {
+        string file = Environment.GetEnvironmentVariable("WINHOST_REGISTRY") ?? System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "registry.txt");
+        int count = 0;
+        foreach (string line in System.IO.File.Exists(file) ? System.IO.File.ReadAllLines(file) : new string[0])
+        {
+            string[] f = line.Split('\t');
+            if (line.IndexOf("TClink", StringComparison.OrdinalIgnoreCase) < 0 && line.IndexOf("3BAC614E", StringComparison.OrdinalIgnoreCase) < 0)
+            {
+                continue;
+            }
+
+            count++;
+            if (f[0] == "K")
+            {
+                Console.WriteLine("  key   " + f[1]);
+            }
+            else
+            {
+                byte[] data = Enumerable.Range(0, f[4].Length / 2).Select(i => Convert.ToByte(f[4].Substring(i * 2, 2), 16)).ToArray();
+                Console.WriteLine("  value " + f[1] + " " + f[2] + " = " + (f[3] == "1" ? "'" + System.Text.Encoding.ASCII.GetString(data).TrimEnd('\0') + "'" : BitConverter.ToUInt32(data, 0).ToString()));
+            }
+        }
+
+        Console.WriteLine("  (" + count + " entries for the class)");
     }
 
     private static void* Slot(void* obj, int index)
