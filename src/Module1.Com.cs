@@ -70,7 +70,7 @@ internal partial class Module1
 
     internal static unsafe bool akj(_GUID* riid, Guid iid)
     {
-        return *(Guid*)riid == iid;
+        return InlineIsEqualGUID(riid, (_GUID*)&iid) != 0;
     }
 
     // CComCreator<CComObjectCached<CComClassFactory>>: pv is the creator the factory hands on to.

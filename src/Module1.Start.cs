@@ -378,10 +378,9 @@ internal partial class Module1
 
             if (*(int*)(entry + 16) == 0)
             {
-                _GUID unknown = default;
-                *(Guid*)&unknown = new Guid("00000000-0000-0000-c000-000000000046");
+                Guid unknown = IID_IUnknown;
 
-                int hr = ((delegate*<void*, _GUID*, void**, int>)*(int*)(entry + 8))((void*)*(int*)(entry + 12), &unknown, (void**)(entry + 16));
+                int hr = ((delegate*<void*, _GUID*, void**, int>)*(int*)(entry + 8))((void*)*(int*)(entry + 12), (_GUID*)&unknown, (void**)(entry + 16));
 
                 if (hr < 0)
                 {

@@ -554,16 +554,9 @@ internal partial class Module1
                 RegQueryInfoKeyA((HKEY__*)*(int*)&key, null, null, null, &subkeys, null, null, null, null, null, null, null);
                 zx(&key);
 
-                if (forceRemove)
+                if (forceRemove || (!noRemove && subkeys == 0))
                 {
                     alh(parent, name);
-                }
-                else if (!noRemove && subkeys == 0)
-                {
-                    ATL.CRegKey holder;
-                    *(int*)&holder = parent;
-                    *(int*)((nint)(&holder) + 8) = 0;
-                    zw(&holder, name);
                 }
             }
 
