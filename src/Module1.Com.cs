@@ -250,7 +250,7 @@ internal partial class Module1
         return 0;
     }
 
-    // IDispatch by name goes through the type information; late-bound calls are not offered.
+    // IDispatch by name and by dispid goes through the type information.
     internal static unsafe int akc(void* c, void* riid, void* names, void* count, void* lcid, void* dispids)
     {
         void* info;
@@ -269,7 +269,18 @@ internal partial class Module1
 
     internal static unsafe int akd(void* c, void* dispid, void* riid, void* lcid, void* flags, void* args, void* result, void* excepinfo, void* argerr)
     {
-        return unchecked((int)0x80004001);
+        void* info;
+        int hr = akb(c, null, lcid, &info);
+
+        if (hr < 0)
+        {
+            return hr;
+        }
+
+        hr = ((delegate* unmanaged[Stdcall]<void*, void*, int, ushort, void*, void*, void*, void*, int>)(*(int**)info)[11])(info, c, (int)dispid, (ushort)flags, args, result, excepinfo, argerr);
+        ((delegate* unmanaged[Stdcall]<void*, uint>)(*(int**)info)[2])(info);
+
+        return hr;
     }
 
     // ITClink: PushParam(name, value), Send(), GetResponse(name, *value), GetEntireResponse(*value).

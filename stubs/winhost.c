@@ -259,9 +259,10 @@ API void _com_issue_error(int32_t hr) { fprintf(stderr, "_com_error 0x%08x\n", h
 
 /* ---- OLEAUT32 type libraries: the module's resource TYPELIB 1, in text:
  *   library {GUID}        then for each interface:   interface {GUID} NAME
- *   DISPID NAME           (one line for each of the interface's methods) ---- */
+ *   DISPID NAME [in ...] [retval]   (one line for each of the interface's methods, in vtable
+ *   order after IDispatch's seven entries: a BSTR for each "in", then an [out, retval] BSTR*) ---- */
 typedef struct { uint8_t g[16]; } guid_t;
-typedef struct { char name[64]; int32_t id; } member_t;
+typedef struct { char name[64]; int32_t id; int nin, retval; } member_t;
 typedef struct { void **vt; int ref; guid_t iid; char name[64]; int n; member_t m[32]; } typeinfo_t;
 typedef struct { void **vt; int ref; guid_t libid; int n; typeinfo_t *info[8]; } typelib_t;
 static int parse_guid(const char *s, guid_t *g) {
@@ -310,10 +311,35 @@ API int ti_doc(typeinfo_t *t, int32_t id, WCHAR **name, WCHAR **doc, uint32_t *c
     if (name) *name = bstr_of(found); if (doc) *doc = NULL; if (ctx) *ctx = 0; if (help) *help = NULL;
     return 0;
 }
+/* ITypeInfo::Invoke: the member's [in] BSTRs from DISPPARAMS (last argument first), then its vtable entry. */
+typedef struct { uint16_t vt, r1, r2, r3; void *val; uint32_t pad; } variant_t;
+typedef struct { variant_t *args; int32_t *named; uint32_t n, nnamed; } dispparams_t;
+API int ti_invoke(typeinfo_t *t, void **obj, int32_t id, uint16_t flags, dispparams_t *dp, variant_t *result, void *excep, uint32_t *argerr) {
+    int i = 0; while (i < t->n && t->m[i].id != id) i++;
+    if (i == t->n || !(flags & 1)) return (int)0x80020003;
+    member_t *m = &t->m[i]; void *a[8] = { obj }; WCHAR *out = NULL; int n = 1;
+    if ((dp ? dp->n : 0) != (uint32_t)m->nin) return (int)0x8002000E;
+    for (int k = 0; k < m->nin; k++, n++) {
+        variant_t *v = &dp->args[m->nin - 1 - k];
+        if (v->vt != 8) { if (argerr) *argerr = (uint32_t)(m->nin - 1 - k); return (int)0x80020005; }
+        a[n] = v->val;
+    }
+    if (m->retval) a[n++] = &out;
+    void *f = (*(void ***)obj)[7 + i]; int hr;
+    switch (n) {
+    case 1: hr = ((int (__attribute__((stdcall)) *)(void *))f)(a[0]); break;
+    case 2: hr = ((int (__attribute__((stdcall)) *)(void *, void *))f)(a[0], a[1]); break;
+    case 3: hr = ((int (__attribute__((stdcall)) *)(void *, void *, void *))f)(a[0], a[1], a[2]); break;
+    default: hr = ((int (__attribute__((stdcall)) *)(void *, void *, void *, void *))f)(a[0], a[1], a[2], a[3]); break;
+    }
+    if (hr >= 0 && m->retval && result) { memset(result, 0, sizeof *result); result->vt = 8; result->val = out; }
+    else if (out) SysFreeString(out);
+    return hr;
+}
 static void *tl_vt[13] = { tl_qi, tl_addref, tl_release, tl_count, tl_info, E_NOTIMPL_, tl_info_of_guid,
     E_NOTIMPL_, E_NOTIMPL_, E_NOTIMPL_, E_NOTIMPL_, E_NOTIMPL_, E_NOTIMPL_ };
 static void *ti_vt[22] = { tl_qi, tl_addref, ti_release, E_NOTIMPL_, E_NOTIMPL_, E_NOTIMPL_, E_NOTIMPL_, E_NOTIMPL_,
-    E_NOTIMPL_, E_NOTIMPL_, ti_ids, E_NOTIMPL_, ti_doc, E_NOTIMPL_, E_NOTIMPL_, E_NOTIMPL_, E_NOTIMPL_, E_NOTIMPL_,
+    E_NOTIMPL_, E_NOTIMPL_, ti_ids, ti_invoke, ti_doc, E_NOTIMPL_, E_NOTIMPL_, E_NOTIMPL_, E_NOTIMPL_, E_NOTIMPL_,
     E_NOTIMPL_, E_NOTIMPL_, E_NOTIMPL_, E_NOTIMPL_ };
 static typelib_t *read_typelib(const char *text) {
     typelib_t *l = calloc(1, sizeof *l); l->vt = tl_vt; l->ref = 1;
@@ -321,14 +347,15 @@ static typelib_t *read_typelib(const char *text) {
     while (text && *text) {
         size_t k = strcspn(text, "\r\n"); snprintf(line, sizeof line, "%.*s", (int)(k < 255 ? k : 255), text);
         text += k; text += strspn(text, "\r\n");
-        char a[64], b[64];
+        char a[64], b[64]; int at;
         if (sscanf(line, "library %63s", a) == 1 && parse_guid(a, &l->libid)) have_lib = 1;
         else if (sscanf(line, "interface %63s %63s", a, b) == 2 && l->n < 8) {
             typeinfo_t *t = calloc(1, sizeof *t); t->vt = ti_vt; t->ref = 1;
             if (!parse_guid(a, &t->iid)) { free(t); continue; }
             snprintf(t->name, sizeof t->name, "%s", b); l->info[l->n++] = t;
-        } else if (l->n && sscanf(line, "%d %63s", (int *)&l->info[l->n - 1]->m[l->info[l->n - 1]->n].id, a) == 2 && l->info[l->n - 1]->n < 32) {
-            typeinfo_t *t = l->info[l->n - 1]; snprintf(t->m[t->n++].name, 64, "%s", a);
+        } else if (l->n && sscanf(line, "%d %63s%n", (int *)&l->info[l->n - 1]->m[l->info[l->n - 1]->n].id, a, &at) == 2 && l->info[l->n - 1]->n < 32) {
+            typeinfo_t *t = l->info[l->n - 1]; member_t *m = &t->m[t->n++]; snprintf(m->name, 64, "%s", a);
+            for (int used; sscanf(line + at, "%63s%n", b, &used) == 1; at += used) { if (!strcmp(b, "in")) m->nin++; else if (!strcmp(b, "retval")) m->retval = 1; }
         }
     }
     if (!have_lib) { tl_release(l); return NULL; }
