@@ -3140,7 +3140,7 @@ internal partial class Module1
                         }
                         catch (OutOfMemoryException)
                         {
-                            IntPtr newSize = new IntPtr((int)(*__pexit_list_size * 4 + 8));
+                            IntPtr newSize = new IntPtr((int)(*__pexit_list_size * 4 + 16));
                             IntPtr oldBlock = new IntPtr((void*)begin);
                             IntPtr block = Marshal.ReAllocHGlobal(oldBlock, newSize);
 
