@@ -14,49 +14,51 @@ internal partial class Module1
     internal static readonly Guid IID_IClassFactory = new Guid("00000001-0000-0000-c000-000000000046");
 
     [UnmanagedFunctionPointer(CallingConvention.StdCall)]
-    internal unsafe delegate int agk(void* c, _GUID* riid, void** ppv);
+    internal unsafe delegate int QueryInterfaceCall(void* c, _GUID* riid, void** ppv);
 
     [UnmanagedFunctionPointer(CallingConvention.StdCall)]
-    internal unsafe delegate uint agl(void* c);
+    internal unsafe delegate uint CountCall(void* c);
 
     [UnmanagedFunctionPointer(CallingConvention.StdCall)]
-    internal unsafe delegate int akq(void* c);
+    internal unsafe delegate int StdCall0(void* c);
 
     [UnmanagedFunctionPointer(CallingConvention.StdCall)]
-    internal unsafe delegate int akl(void* c, void* a);
+    internal unsafe delegate int StdCall1(void* c, void* a);
 
     [UnmanagedFunctionPointer(CallingConvention.StdCall)]
-    internal unsafe delegate int akm(void* c, void* a, void* b);
+    internal unsafe delegate int StdCall2(void* c, void* a, void* b);
 
     [UnmanagedFunctionPointer(CallingConvention.StdCall)]
-    internal unsafe delegate int akn(void* c, void* a, void* b, void* d);
+    internal unsafe delegate int StdCall3(void* c, void* a, void* b, void* d);
 
     [UnmanagedFunctionPointer(CallingConvention.StdCall)]
-    internal unsafe delegate int ako(void* c, void* a, void* b, void* d, void* e, void* f);
+    internal unsafe delegate int StdCall5(void* c, void* a, void* b, void* d, void* e, void* f);
 
     [UnmanagedFunctionPointer(CallingConvention.StdCall)]
-    internal unsafe delegate int akp(void* c, void* a, void* b, void* d, void* e, void* f, void* g, void* h, void* i);
+    internal unsafe delegate int StdCall8(void* c, void* a, void* b, void* d, void* e, void* f, void* g, void* h, void* i);
 
     // The tables: the class factory's (IClassFactory), then CTClink's (ITClink, a dual interface).
-    internal static unsafe readonly Delegate[] agp =
+    internal static unsafe readonly Delegate[] ClassFactoryEntries =
     {
-        new agk(agq), new agl(agr), new agl(ags), new akn(agt), new akl(agu),
+        new QueryInterfaceCall(ClassFactory_QueryInterface), new CountCall(ClassFactory_AddRef), new CountCall(ClassFactory_Release),
+        new StdCall3(ClassFactory_CreateInstance), new StdCall1(ClassFactory_LockServer),
     };
 
-    internal static unsafe readonly Delegate[] agv =
+    internal static unsafe readonly Delegate[] CTClinkEntries =
     {
-        new agk(agx), new agl(agy), new agl(ahb), new akl(aka), new akn(akb), new ako(akc), new akp(akd),
-        new akm(ake), new akq(akf), new akm(akg), new akl(akh),
+        new QueryInterfaceCall(CTClink_QueryInterface), new CountCall(CTClink_AddRef), new CountCall(CTClink_Release),
+        new StdCall1(CTClink_GetTypeInfoCount), new StdCall3(CTClink_GetTypeInfo), new StdCall5(CTClink_GetIDsOfNames), new StdCall8(CTClink_Invoke),
+        new StdCall2(CTClink_PushParam), new StdCall0(CTClink_Send), new StdCall2(CTClink_GetResponse), new StdCall1(CTClink_GetEntireResponse),
     };
 
-    internal static unsafe int* ahc;
+    internal static unsafe int* ClassFactoryTable;
 
-    internal static unsafe int* ahl;
+    internal static unsafe int* CTClinkTable;
 
     // The type information holder shared by CTClink objects: +0 the interface, +4 the library, +8 version 1.0.
-    internal static unsafe ATL.CComTypeInfoHolder* ahm;
+    internal static unsafe ATL.CComTypeInfoHolder* CTClinkTypeInfo;
 
-    internal static unsafe int* aki(Delegate[] entries)
+    internal static unsafe int* BuildTable(Delegate[] entries)
     {
         int* table = (int*)malloc((uint)(entries.Length * 4));
 
@@ -68,51 +70,51 @@ internal partial class Module1
         return table;
     }
 
-    internal static unsafe bool akj(_GUID* riid, Guid iid)
+    internal static unsafe bool IsIid(_GUID* riid, Guid iid)
     {
         return InlineIsEqualGUID(riid, (_GUID*)&iid) != 0;
     }
 
     // CComCreator<CComObjectCached<CComClassFactory>>: pv is the creator the factory hands on to.
-    internal static unsafe int agd(void* pv, _GUID* riid, void** ppv)
+    internal static unsafe int CreateClassFactory(void* pv, _GUID* riid, void** ppv)
     {
-        if (ahc == null)
+        if (ClassFactoryTable == null)
         {
-            ahc = aki(agp);
+            ClassFactoryTable = BuildTable(ClassFactoryEntries);
         }
 
-        ATL.fc* factory = (ATL.fc*)malloc(12);
-        *(int*)factory = (int)ahc;
+        ATL.CComClassFactory* factory = (ATL.CComClassFactory*)malloc(12);
+        *(int*)factory = (int)ClassFactoryTable;
         *(int*)((nint)factory + 4) = 0;
         *(int*)((nint)factory + 8) = (int)pv;
 
-        agj(factory);
-        int hr = agq(factory, riid, ppv);
-        ags(factory);
+        ClassFactory_InternalAddRef(factory);
+        int hr = ClassFactory_QueryInterface(factory, riid, ppv);
+        ClassFactory_Release(factory);
 
         return hr;
     }
 
-    internal static unsafe int agq(void* c, _GUID* riid, void** ppv)
+    internal static unsafe int ClassFactory_QueryInterface(void* c, _GUID* riid, void** ppv)
     {
-        if (!akj(riid, IID_IUnknown) && !akj(riid, IID_IClassFactory))
+        if (!IsIid(riid, IID_IUnknown) && !IsIid(riid, IID_IClassFactory))
         {
             *ppv = null;
             return unchecked((int)0x80004002);
         }
 
-        agj((ATL.fc*)c);
+        ClassFactory_InternalAddRef((ATL.CComClassFactory*)c);
         *ppv = c;
 
         return 0;
     }
 
-    internal static unsafe uint agr(void* c)
+    internal static unsafe uint ClassFactory_AddRef(void* c)
     {
-        return agj((ATL.fc*)c);
+        return ClassFactory_InternalAddRef((ATL.CComClassFactory*)c);
     }
 
-    internal static unsafe uint ags(void* c)
+    internal static unsafe uint ClassFactory_Release(void* c)
     {
         uint count = (uint)(*(int*)((nint)c + 4) - 1);
         *(int*)((nint)c + 4) = (int)count;
@@ -125,12 +127,12 @@ internal partial class Module1
         return count;
     }
 
-    internal static unsafe int agt(void* c, void* pUnkOuter, void* riid, void* ppv)
+    internal static unsafe int ClassFactory_CreateInstance(void* c, void* pUnkOuter, void* riid, void* ppv)
     {
         return ((delegate*<void*, _GUID*, void**, int>)*(int*)((nint)c + 8))(pUnkOuter, (_GUID*)riid, (void**)ppv);
     }
 
-    internal static unsafe int agu(void* c, void* fLock)
+    internal static unsafe int ClassFactory_LockServer(void* c, void* fLock)
     {
         if (fLock != null)
         {
@@ -145,61 +147,61 @@ internal partial class Module1
     }
 
     // CComCreator<CComObject<CTClink>>: the object keeps its link handle at +8.
-    internal static unsafe int agb(void* pv, _GUID* riid, void** ppv)
+    internal static unsafe int CreateCTClink(void* pv, _GUID* riid, void** ppv)
     {
-        if (ahl == null)
+        if (CTClinkTable == null)
         {
-            ahl = aki(agv);
+            CTClinkTable = BuildTable(CTClinkEntries);
         }
 
-        ATL.fe* link = (ATL.fe*)malloc(16);
-        *(int*)link = (int)ahl;
+        ATL.CComObject* link = (ATL.CComObject*)malloc(16);
+        *(int*)link = (int)CTClinkTable;
         *(int*)((nint)link + 4) = 0;
         *(int*)((nint)link + 8) = (int)TCLinkCreate();
         *(int*)((nint)link + 12) = 0;
         zh((ATL.CAtlModule*)uq);
 
-        ago((ATL.fd*)link);
-        int hr = agx(link, riid, ppv);
-        ahb(link);
+        CTClink_InternalAddRef((ATL.CComObjectRootEx*)link);
+        int hr = CTClink_QueryInterface(link, riid, ppv);
+        CTClink_Release(link);
 
         return hr;
     }
 
-    internal static unsafe int agc(void* pv, _GUID* riid, void** ppv)
+    internal static unsafe int CreateAggregatedCTClink(void* pv, _GUID* riid, void** ppv)
     {
         *ppv = null;
 
         return unchecked((int)0x80040110);
     }
 
-    internal static unsafe int agx(void* c, _GUID* riid, void** ppv)
+    internal static unsafe int CTClink_QueryInterface(void* c, _GUID* riid, void** ppv)
     {
-        if (!akj(riid, IID_IUnknown) && !akj(riid, IID_IDispatch) && !akj(riid, IID_ITClink))
+        if (!IsIid(riid, IID_IUnknown) && !IsIid(riid, IID_IDispatch) && !IsIid(riid, IID_ITClink))
         {
             *ppv = null;
             return unchecked((int)0x80004002);
         }
 
-        ago((ATL.fd*)c);
+        CTClink_InternalAddRef((ATL.CComObjectRootEx*)c);
         *ppv = c;
 
         return 0;
     }
 
-    internal static unsafe uint agy(void* c)
+    internal static unsafe uint CTClink_AddRef(void* c)
     {
-        return ago((ATL.fd*)c);
+        return CTClink_InternalAddRef((ATL.CComObjectRootEx*)c);
     }
 
-    internal static unsafe uint ahb(void* c)
+    internal static unsafe uint CTClink_Release(void* c)
     {
         uint count = (uint)(*(int*)((nint)c + 4) - 1);
         *(int*)((nint)c + 4) = (int)count;
 
         if (count == 0)
         {
-            afc((CTClink*)c);
+            CTClink_dtor((CTClink*)c);
             free(c);
             zi((ATL.CAtlModule*)uq);
         }
@@ -207,12 +209,12 @@ internal partial class Module1
         return count;
     }
 
-    internal static unsafe int aka(void* c, void* pctinfo)
+    internal static unsafe int CTClink_GetTypeInfoCount(void* c, void* pctinfo)
     {
-        return afq((ATL.eo*)c, (uint*)pctinfo);
+        return IDispatchImpl_GetTypeInfoCount((ATL.IDispatchImpl*)c, (uint*)pctinfo);
     }
 
-    internal static unsafe int akb(void* c, void* itinfo, void* lcid, void* pptinfo)
+    internal static unsafe int CTClink_GetTypeInfo(void* c, void* itinfo, void* lcid, void* pptinfo)
     {
         if (pptinfo == null)
         {
@@ -226,24 +228,24 @@ internal partial class Module1
             return unchecked((int)0x8002000B);
         }
 
-        if (ahm == null)
+        if (CTClinkTypeInfo == null)
         {
-            ahm = (ATL.CComTypeInfoHolder*)malloc(24);
-            memset(ahm, 0, 24);
-            *(int*)ahm = (int)malloc(16);
-            *(Guid*)*(int*)ahm = IID_ITClink;
-            *(int*)((nint)ahm + 4) = (int)((nint)ut + 88);
-            *(short*)((nint)ahm + 8) = 1;
+            CTClinkTypeInfo = (ATL.CComTypeInfoHolder*)malloc(24);
+            memset(CTClinkTypeInfo, 0, 24);
+            *(int*)CTClinkTypeInfo = (int)malloc(16);
+            *(Guid*)*(int*)CTClinkTypeInfo = IID_ITClink;
+            *(int*)((nint)CTClinkTypeInfo + 4) = (int)((nint)ut + 88);
+            *(short*)((nint)CTClinkTypeInfo + 8) = 1;
         }
 
-        int hr = adc(ahm, (uint)lcid);
+        int hr = CComTypeInfoHolder_EnsureTI(CTClinkTypeInfo, (uint)lcid);
 
         if (hr < 0)
         {
             return hr;
         }
 
-        void* info = (void*)*(int*)((nint)ahm + 12);
+        void* info = (void*)*(int*)((nint)CTClinkTypeInfo + 12);
         ((delegate* unmanaged[Stdcall]<void*, uint>)(*(int**)info)[1])(info);
         *(int*)pptinfo = (int)info;
 
@@ -251,10 +253,10 @@ internal partial class Module1
     }
 
     // IDispatch by name and by dispid goes through the type information.
-    internal static unsafe int akc(void* c, void* riid, void* names, void* count, void* lcid, void* dispids)
+    internal static unsafe int CTClink_GetIDsOfNames(void* c, void* riid, void* names, void* count, void* lcid, void* dispids)
     {
         void* info;
-        int hr = akb(c, null, lcid, &info);
+        int hr = CTClink_GetTypeInfo(c, null, lcid, &info);
 
         if (hr < 0)
         {
@@ -267,10 +269,10 @@ internal partial class Module1
         return hr;
     }
 
-    internal static unsafe int akd(void* c, void* dispid, void* riid, void* lcid, void* flags, void* args, void* result, void* excepinfo, void* argerr)
+    internal static unsafe int CTClink_Invoke(void* c, void* dispid, void* riid, void* lcid, void* flags, void* args, void* result, void* excepinfo, void* argerr)
     {
         void* info;
-        int hr = akb(c, null, lcid, &info);
+        int hr = CTClink_GetTypeInfo(c, null, lcid, &info);
 
         if (hr < 0)
         {
@@ -284,7 +286,7 @@ internal partial class Module1
     }
 
     // ITClink: PushParam(name, value), Send(), GetResponse(name, *value), GetEntireResponse(*value).
-    internal static unsafe int ake(void* c, void* name, void* value)
+    internal static unsafe int CTClink_PushParam(void* c, void* name, void* value)
     {
         _bstr_t n;
         _bstr_t v;
@@ -299,14 +301,14 @@ internal partial class Module1
         return 0;
     }
 
-    internal static unsafe int akf(void* c)
+    internal static unsafe int CTClink_Send(void* c)
     {
         TCLinkSend((void*)*(int*)((nint)c + 8));
 
         return 0;
     }
 
-    internal static unsafe int akg(void* c, void* name, void* value)
+    internal static unsafe int CTClink_GetResponse(void* c, void* name, void* value)
     {
         if (value == null)
         {
@@ -324,12 +326,12 @@ internal partial class Module1
         }
 
         xd(&n);
-        *(int*)value = (int)akk(buf);
+        *(int*)value = (int)AnsiToBSTR(buf);
 
         return 0;
     }
 
-    internal static unsafe int akh(void* c, void* value)
+    internal static unsafe int CTClink_GetEntireResponse(void* c, void* value)
     {
         if (value == null)
         {
@@ -338,14 +340,14 @@ internal partial class Module1
 
         sbyte* buf = (sbyte*)malloc(16384);
         TCLinkGetEntireResponse((void*)*(int*)((nint)c + 8), buf, 16384);
-        *(int*)value = (int)akk(buf);
+        *(int*)value = (int)AnsiToBSTR(buf);
         free(buf);
 
         return 0;
     }
 
     // An ANSI reply into a new BSTR, through CA2W and CComBSTR.
-    internal static unsafe char* akk(sbyte* text)
+    internal static unsafe char* AnsiToBSTR(sbyte* text)
     {
         ATL.ao wide;
         ajl(&wide, text);
@@ -360,7 +362,7 @@ internal partial class Module1
     }
 
     // CComTypeInfoHolder::GetTI: the type information of the interface, from the registered type library.
-    internal static unsafe int adb(ATL.CComTypeInfoHolder* c, uint lcid)
+    internal static unsafe int CComTypeInfoHolder_GetTI(ATL.CComTypeInfoHolder* c, uint lcid)
     {
         if (*(int*)((nint)c + 12) != 0)
         {

@@ -316,8 +316,8 @@ internal partial class Module1
         *(Guid*)((nint)map + 72) = CLSID_TClink;
         *(Guid*)((nint)map + 88) = LIBID_TCLinkCOMLib;
         *(int*)map = (int)((nint)map + 72);
-        *(int*)((nint)map + 8) = (int)(delegate*<void*, _GUID*, void**, int>)&agd;
-        *(int*)((nint)map + 12) = (int)(delegate*<void*, _GUID*, void**, int>)&afv;
+        *(int*)((nint)map + 8) = (int)(delegate*<void*, _GUID*, void**, int>)&CreateClassFactory;
+        *(int*)((nint)map + 12) = (int)(delegate*<void*, _GUID*, void**, int>)&CreateCTClinkInstance;
         *(int*)((nint)map + 28) = (int)(delegate*<ATL._ATL_CATMAP_ENTRY*>)&acv;
 
         return (ATL._ATL_OBJMAP_ENTRY30*)map;

@@ -2135,13 +2135,13 @@ internal partial class Module1
         return null;
     }
 
-    internal static unsafe int adc(ATL.CComTypeInfoHolder* c, uint lcid)
+    internal static unsafe int CComTypeInfoHolder_EnsureTI(ATL.CComTypeInfoHolder* c, uint lcid)
     {
         int result = 0;
 
         if ((*(int*)((nint)c + 12) == 0) || (*(int*)((nint)c + 20) == 0))
         {
-            result = adb(c, lcid);
+            result = CComTypeInfoHolder_GetTI(c, lcid);
         }
 
         return result;
@@ -2511,7 +2511,7 @@ internal partial class Module1
     {
     }
 
-    internal static unsafe void afc(CTClink* c)
+    internal static unsafe void CTClink_dtor(CTClink* c)
     {
         TCLinkDestroy((void*)*(int*)((nint)c + 8));
     }
@@ -2531,7 +2531,7 @@ internal partial class Module1
         return null;
     }
 
-    internal static unsafe int afq(ATL.eo* c, uint* pctinfo)
+    internal static unsafe int IDispatchImpl_GetTypeInfoCount(ATL.IDispatchImpl* c, uint* pctinfo)
     {
         if (pctinfo == null)
         {
@@ -2543,17 +2543,17 @@ internal partial class Module1
         return 0;
     }
 
-    internal static unsafe int afv(void* pv, _GUID* riid, void** ppv)
+    internal static unsafe int CreateCTClinkInstance(void* pv, _GUID* riid, void** ppv)
     {
         int result;
 
         if (pv == null)
         {
-            result = agb(null, riid, ppv);
+            result = CreateCTClink(null, riid, ppv);
         }
         else
         {
-            result = agc(pv, riid, ppv);
+            result = CreateAggregatedCTClink(pv, riid, ppv);
         }
 
         return result;
@@ -2574,19 +2574,19 @@ internal partial class Module1
         return c;
     }
 
-    internal static unsafe uint agj(ATL.fc* c)
+    internal static unsafe uint ClassFactory_InternalAddRef(ATL.CComClassFactory* c)
     {
         *(int*)((nint)c + 4) = (*(int*)((nint)c + 4)) + 1;
         return (uint)(*(int*)((nint)c + 4));
     }
 
-    internal static unsafe uint ago(ATL.fd* c)
+    internal static unsafe uint CTClink_InternalAddRef(ATL.CComObjectRootEx* c)
     {
         *(int*)((nint)c + 4) = (*(int*)((nint)c + 4)) + 1;
         return (uint)(*(int*)((nint)c + 4));
     }
 
-    internal static unsafe void agw(ATL.fe* c)
+    internal static unsafe void CComObject_dtor(ATL.CComObject* c)
     {
         TCLinkDestroy((void*)*(int*)((nint)c + 8));
     }

@@ -93,8 +93,8 @@ namespace ATL
     [StructLayout(LayoutKind.Sequential, Size = 32)] internal struct bj { }
     internal struct bk { }
     [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct bl { }
-    [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct eo { }
-    [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct fc { }
-    [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct fd { }
-    [StructLayout(LayoutKind.Sequential, Size = 16)] internal struct fe { }
+    [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct IDispatchImpl { }
+    [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct CComClassFactory { }
+    [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct CComObjectRootEx { }
+    [StructLayout(LayoutKind.Sequential, Size = 16)] internal struct CComObject { }
 }
