@@ -136,11 +136,11 @@ internal partial class Module1
     {
         if (fLock != null)
         {
-            zh((ATL.CAtlModule*)uq);
+            zh((ATL.CAtlModule*)_Module);
         }
         else
         {
-            zi((ATL.CAtlModule*)uq);
+            zi((ATL.CAtlModule*)_Module);
         }
 
         return 0;
@@ -159,7 +159,7 @@ internal partial class Module1
         *(int*)((nint)link + 4) = 0;
         *(int*)((nint)link + 8) = (int)TCLinkCreate();
         *(int*)((nint)link + 12) = 0;
-        zh((ATL.CAtlModule*)uq);
+        zh((ATL.CAtlModule*)_Module);
 
         CTClink_InternalAddRef((ATL.CComObjectRootEx*)link);
         int hr = CTClink_QueryInterface(link, riid, ppv);
@@ -203,7 +203,7 @@ internal partial class Module1
         {
             CTClink_dtor((CTClink*)c);
             free(c);
-            zi((ATL.CAtlModule*)uq);
+            zi((ATL.CAtlModule*)_Module);
         }
 
         return count;
@@ -234,7 +234,7 @@ internal partial class Module1
             memset(CTClinkTypeInfo, 0, 24);
             *(int*)CTClinkTypeInfo = (int)malloc(16);
             *(Guid*)*(int*)CTClinkTypeInfo = IID_ITClink;
-            *(int*)((nint)CTClinkTypeInfo + 4) = (int)((nint)ut + 88);
+            *(int*)((nint)CTClinkTypeInfo + 4) = (int)((nint)ObjectMap + 88);
             *(short*)((nint)CTClinkTypeInfo + 8) = 1;
         }
 

@@ -41,11 +41,11 @@ internal partial class Module1
     internal static bool jb;
 
     // _Module, theApp and the object map with its one entry, CTClink.
-    internal static unsafe ATL.CComModule* uq;
+    internal static unsafe ATL.CComModule* _Module;
 
-    internal static unsafe CTCLinkCOMApp* ur;
+    internal static unsafe CTCLinkCOMApp* theApp;
 
-    internal static unsafe ATL._ATL_OBJMAP_ENTRY30* ut;
+    internal static unsafe ATL._ATL_OBJMAP_ENTRY30* ObjectMap;
 
     static unsafe Module1()
     {
@@ -88,14 +88,14 @@ internal partial class Module1
             }
 
             ahe();
-            uq = (ATL.CComModule*)malloc(64);
-            memset(uq, 0, 64);
-            adk((ATL.ap*)uq);
+            _Module = (ATL.CComModule*)malloc(64);
+            memset(_Module, 0, 64);
+            adk((ATL.ap*)_Module);
             wp();
-            afk();
+            ConstructTheApp();
             PostDllMain post;
             agz(&post);
-            uu = post;
+            PostDllMainState = post;
 
             __native_startup_state = __enative_startup_state.__initialized;
             us = true;
@@ -106,27 +106,27 @@ internal partial class Module1
     }
 
     [FixedAddressValueType()]
-    internal static PostDllMain uu;
+    internal static PostDllMain PostDllMainState;
 
     // theApp: constructed with the module, destroyed by the exit list.
-    internal static unsafe void afk()
+    internal static unsafe void ConstructTheApp()
     {
-        ur = (CTCLinkCOMApp*)malloc(256);
-        memset(ur, 0, 256);
-        aju((CWinApp*)ur, null);
-        _atexit_m((delegate*<void>)(&afm));
+        theApp = (CTCLinkCOMApp*)malloc(256);
+        memset(theApp, 0, 256);
+        aju((CWinApp*)theApp, null);
+        _atexit_m((delegate*<void>)(&DestroyTheApp));
     }
 
-    internal static unsafe void afm()
+    internal static unsafe void DestroyTheApp()
     {
-        fixed (PostDllMain* post = &uu)
+        fixed (PostDllMain* post = &PostDllMainState)
         {
             aha(post);
         }
 
-        afl(ur);
-        free(ur);
-        ur = null;
+        afl(theApp);
+        free(theApp);
+        theApp = null;
     }
 
     [SecurityCritical]
@@ -201,7 +201,7 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe void ait(void*** begin, void*** end)
+    internal static unsafe void RunExitList(void*** begin, void*** end)
     {
         if (*begin == null)
         {
@@ -234,7 +234,7 @@ internal partial class Module1
         fixed (void*** begin = &__onexitbegin_app_domain)
         fixed (void*** end = &__onexitend_app_domain)
         {
-            ait(begin, end);
+            RunExitList(begin, end);
         }
     }
 
@@ -244,16 +244,16 @@ internal partial class Module1
         fixed (void*** begin = &ux)
         fixed (void*** end = &uy)
         {
-            ait(begin, end);
+            RunExitList(begin, end);
         }
     }
 
     // _Module: constructed by the native initializers, destroyed by the exit list.
     internal static unsafe void wq()
     {
-        zu((ATL.ap*)uq);
-        free(uq);
-        uq = null;
+        zu((ATL.ap*)_Module);
+        free(_Module);
+        _Module = null;
     }
 
     internal static unsafe void zg(ATL.CAtlModule* c)
@@ -308,7 +308,7 @@ internal partial class Module1
     internal static readonly Guid LIBID_TCLinkCOMLib = new Guid("01b753fc-fcee-4f53-b935-725eef625f13");
 
     // The object map: CTClink's entry, then the zeroed end of the map; each entry is 36 bytes.
-    internal static unsafe ATL._ATL_OBJMAP_ENTRY30* afo()
+    internal static unsafe ATL._ATL_OBJMAP_ENTRY30* BuildObjectMap()
     {
         byte* map = (byte*)malloc(72 + 32);
         memset(map, 0, 72 + 32);
@@ -329,20 +329,20 @@ internal partial class Module1
 
         try
         {
-            if (dwReason == 1 && ut == null)
+            if (dwReason == 1 && ObjectMap == null)
             {
-                ut = afo();
+                ObjectMap = BuildObjectMap();
             }
 
-            int result = zs(uq, hInstance, dwReason, lpReserved, ut, (_GUID*)((nint)ut + 88));
+            int result = zs(_Module, hInstance, dwReason, lpReserved, ObjectMap, (_GUID*)((nint)ObjectMap + 88));
 
             if (dwReason == 1 && result != 0)
             {
-                result = ajv((CWinApp*)ur);
+                result = ajv((CWinApp*)theApp);
             }
             else if (dwReason == 0)
             {
-                ajw((CWinApp*)ur);
+                ajw((CWinApp*)theApp);
             }
 
             return result;
@@ -358,7 +358,7 @@ internal partial class Module1
         AFX_MAINTAIN_STATE2 state;
         ajo(&state, AfxGetStaticModuleState());
 
-        int result = (AfxDllCanUnloadNow() == 0 && zj((ATL.CAtlModule*)uq) == 0) ? 0 : 1;
+        int result = (AfxDllCanUnloadNow() == 0 && zj((ATL.CAtlModule*)_Module) == 0) ? 0 : 1;
 
         ajp(&state);
 
@@ -369,7 +369,7 @@ internal partial class Module1
     {
         *ppv = null;
 
-        for (byte* entry = (byte*)ut; entry != null && *(int*)entry != 0; entry = entry + 36)
+        for (byte* entry = (byte*)ObjectMap; entry != null && *(int*)entry != 0; entry = entry + 36)
         {
             if (InlineIsEqualGUID((_GUID*)*(int*)entry, rclsid) == 0)
             {
@@ -398,11 +398,11 @@ internal partial class Module1
 
     internal static unsafe int DllRegisterServer()
     {
-        return zr(uq, 101u, 1, null);
+        return zr(_Module, 101u, 1, null);
     }
 
     internal static unsafe int DllUnregisterServer()
     {
-        return zr(uq, 101u, 0, null);
+        return zr(_Module, 101u, 0, null);
     }
 }

@@ -17,7 +17,7 @@ public unsafe class ModuleTests
         Assert.Equal(1, Module1.DllMain(null, 1, null));
         Assert.Equal(b.Progress.State.Succeeded, Module1.uk);
         Assert.Equal(__enative_startup_state.__initialized, Module1.__native_startup_state);
-        Assert.True(Module1.uq != null && Module1.ur != null);
+        Assert.True(Module1._Module != null && Module1.theApp != null);
         Assert.Equal(0, Module1.DllCanUnloadNow());
         Assert.Equal(1, Module1.DllMain(null, 0, null));
     }
