@@ -14,13 +14,13 @@ internal partial class Module1
 
     internal static unsafe sbyte* tclink_ca_bundle = (sbyte*)Marshal.StringToHGlobalAnsi(File.Exists(Environment.GetEnvironmentVariable("TCLINK_CA_FILE") ?? "") ? File.ReadAllText(Environment.GetEnvironmentVariable("TCLINK_CA_FILE")) : "");
 
-    internal static unsafe int lz = (int)(delegate*<_TCLinkCon*, sbyte*, int>)&ly;
+    internal static unsafe int certificate_check = (int)(delegate*<_TCLinkCon*, sbyte*, int>)&CheckCertificate;
 
-    internal static unsafe x509_lookup_method_st* wk;
+    internal static unsafe x509_lookup_method_st* pem_bundle_method;
 
-    internal static readonly byte[] wn = { 61, 0 };
+    internal static readonly byte[] equals_sign = { 61, 0 };
 
-    internal static readonly byte[] wo = { 10, 0 };
+    internal static readonly byte[] newline_sign = { 10, 0 };
 
     [DllImport("SSLEAY32.dll", EntryPoint = "SSL_CTX_get_cert_store", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
@@ -48,27 +48,27 @@ internal partial class Module1
     internal static extern unsafe int X509_LOOKUP_meth_set_ctrl(x509_lookup_method_st* p0, IntPtr p1);
 
     [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
-    internal unsafe delegate int wl(x509_lookup_st* ctx, int cmd, sbyte* str, int argl, sbyte** ret);
+    internal unsafe delegate int LookupCtrlCall(x509_lookup_st* ctx, int cmd, sbyte* str, int argl, sbyte** ret);
 
-    internal static unsafe wl wm = wz;
+    internal static unsafe LookupCtrlCall pem_bundle_ctrl = PemBundleLookupCtrl;
 
     // The lookup method whose control call reads a PEM bundle held in memory.
-    internal static unsafe x509_lookup_method_st* wy()
+    internal static unsafe x509_lookup_method_st* PemBundleLookupMethod()
     {
-        if (wk == null)
+        if (pem_bundle_method == null)
         {
-            fixed (byte* name = wn)
+            fixed (byte* name = equals_sign)
             {
-                wk = X509_LOOKUP_meth_new((sbyte*)name);
+                pem_bundle_method = X509_LOOKUP_meth_new((sbyte*)name);
             }
 
-            X509_LOOKUP_meth_set_ctrl(wk, Marshal.GetFunctionPointerForDelegate(wm));
+            X509_LOOKUP_meth_set_ctrl(pem_bundle_method, Marshal.GetFunctionPointerForDelegate(pem_bundle_ctrl));
         }
 
-        return wk;
+        return pem_bundle_method;
     }
 
-    internal static unsafe int xa(x509_lookup_st* ctx, sbyte* str, int type)
+    internal static unsafe int AddPemBundle(x509_lookup_st* ctx, sbyte* str, int type)
     {
         x509_store_st* store = X509_LOOKUP_get_store(ctx);
         bio_st* bio = BIO_new(BIO_s_mem());
@@ -105,7 +105,7 @@ internal partial class Module1
     internal static extern unsafe x509_store_st* X509_LOOKUP_get_store(x509_lookup_st* p0);
 
     // The certificate check: it must chain to the bundle, and name the host.
-    internal static unsafe int ly(_TCLinkCon* c, sbyte* host)
+    internal static unsafe int CheckCertificate(_TCLinkCon* c, sbyte* host)
     {
         ssl_st* ssl = (ssl_st*)*(int*)((nint)c + 20);
         x509_st* cert = SSL_get_peer_certificate(ssl);
@@ -189,7 +189,7 @@ internal partial class Module1
     }
 
     // Connects to one of the host's addresses, from a random start, without blocking past the limit.
-    internal static unsafe int xz(_TCLinkCon* c)
+    internal static unsafe int ConnectToGateway(_TCLinkCon* c)
     {
         hostent* host = gethostbyname(tclink_host);
 
@@ -211,7 +211,7 @@ internal partial class Module1
             return 0;
         }
 
-        int first = xs(0, count - 1);
+        int first = RandomInRange(0, count - 1);
 
         for (int i = 0; i < count; i++)
         {
@@ -263,7 +263,7 @@ internal partial class Module1
     }
 
     // Starts TLS over the connection, trusting only the CA bundle, and checks the gateway's certificate.
-    internal static unsafe int ya(_TCLinkCon* c)
+    internal static unsafe int StartTls(_TCLinkCon* c)
     {
         SSL_library_init();
 
@@ -308,31 +308,31 @@ internal partial class Module1
     }
 
     // Writes each request pair as a name=value line, then the blank line that ends the request.
-    internal static unsafe int yb(_TCLinkCon* c)
+    internal static unsafe int SendRequest(_TCLinkCon* c)
     {
         sbyte* line = stackalloc sbyte[1024];
 
-        fixed (byte* equals = wn, newline = wo)
+        fixed (byte* equals = equals_sign, newline = newline_sign)
         {
             for (param_data* param = (param_data*)*(int*)((nint)c + 24); param != null; param = (param_data*)*(int*)((nint)param + 8))
             {
-                xt(line, (sbyte*)*(int*)param, 1023);
-                xu(line, (sbyte*)equals, 1023);
-                xu(line, (sbyte*)*(int*)((nint)param + 4), 1023);
-                xu(line, (sbyte*)newline, 1024);
+                CopyBounded(line, (sbyte*)*(int*)param, 1023);
+                AppendBounded(line, (sbyte*)equals, 1023);
+                AppendBounded(line, (sbyte*)*(int*)((nint)param + 4), 1023);
+                AppendBounded(line, (sbyte*)newline, 1024);
 
-                if (yd(c, line) == 0)
+                if (WriteString(c, line) == 0)
                 {
                     return 0;
                 }
             }
 
-            return yd(c, (sbyte*)newline);
+            return WriteString(c, (sbyte*)newline);
         }
     }
 
-    // Reads the reply until the gateway closes, each line through xw into the reply list.
-    internal static unsafe int yc(_TCLinkCon* c)
+    // Reads the reply until the gateway closes, each line through ParseReplyLine into the reply list.
+    internal static unsafe int ReadReply(_TCLinkCon* c)
     {
         int size = 8192;
         sbyte* buf = stackalloc sbyte[size + 1];
@@ -355,7 +355,7 @@ internal partial class Module1
                     end[-1] = 0;
                 }
 
-                xw(c, start);
+                ParseReplyLine(c, start);
                 start = end + 1;
             }
 
@@ -371,24 +371,24 @@ internal partial class Module1
         if (len > 0)
         {
             buf[len] = 0;
-            xw(c, buf);
+            ParseReplyLine(c, buf);
         }
 
         return *(int*)((nint)c + 32) != 0 ? 1 : 0;
     }
 
     // A failed step leaves a reply that says which one.
-    internal static unsafe void ye(_TCLinkCon* c, string step)
+    internal static unsafe void SetErrorReply(_TCLinkCon* c, string step)
     {
-        xy(c);
+        FreeReplyParams(c);
 
         sbyte* status = (sbyte*)Marshal.StringToHGlobalAnsi("status");
         sbyte* error = (sbyte*)Marshal.StringToHGlobalAnsi("error");
         sbyte* type = (sbyte*)Marshal.StringToHGlobalAnsi("errortype");
         sbyte* value = (sbyte*)Marshal.StringToHGlobalAnsi(step);
 
-        xv(c, type, value);
-        xv(c, status, error);
+        AddReplyParam(c, type, value);
+        AddReplyParam(c, status, error);
 
         Marshal.FreeHGlobal((IntPtr)status);
         Marshal.FreeHGlobal((IntPtr)error);
@@ -400,45 +400,45 @@ internal partial class Module1
     {
         _TCLinkCon* c = (_TCLinkCon*)handle;
 
-        xy(c);
+        FreeReplyParams(c);
         *(long*)((nint)c + 48) = _time64(null);
         srand((uint)*(long*)((nint)c + 48));
 
-        if (xz(c) == 0)
+        if (ConnectToGateway(c) == 0)
         {
-            ye(c, "cantconnect");
+            SetErrorReply(c, "cantconnect");
             return 0;
         }
 
-        if (ya(c) == 0)
+        if (StartTls(c) == 0)
         {
-            ye(c, "cantstarttls");
-            yf(c);
+            SetErrorReply(c, "cantstarttls");
+            CloseConnection(c);
             return 0;
         }
 
         if (((delegate*<_TCLinkCon*, sbyte*, int>)*(int*)((nint)c + 64))(c, tclink_host) == 0)
         {
-            ye(c, "badcertificate");
-            yf(c);
+            SetErrorReply(c, "badcertificate");
+            CloseConnection(c);
             return 0;
         }
 
-        if (yb(c) == 0)
+        if (SendRequest(c) == 0)
         {
-            ye(c, "cantsend");
-            yf(c);
+            SetErrorReply(c, "cantsend");
+            CloseConnection(c);
             return 0;
         }
 
-        if (yc(c) == 0)
+        if (ReadReply(c) == 0)
         {
-            ye(c, "noreply");
-            yf(c);
+            SetErrorReply(c, "noreply");
+            CloseConnection(c);
             return 0;
         }
 
-        yf(c);
+        CloseConnection(c);
 
         return 1;
     }
@@ -448,14 +448,14 @@ internal partial class Module1
         int len = 0;
         *buf = 0;
 
-        fixed (byte* equals = wn, newline = wo)
+        fixed (byte* equals = equals_sign, newline = newline_sign)
         {
             for (param_data* param = (param_data*)*(int*)((nint)handle + 32); param != null; param = (param_data*)*(int*)((nint)param + 8))
             {
-                yg(buf, &len, size, (sbyte*)*(int*)param);
-                yg(buf, &len, size, (sbyte*)equals);
-                yg(buf, &len, size, (sbyte*)*(int*)((nint)param + 4));
-                yg(buf, &len, size, (sbyte*)newline);
+                AppendToBuffer(buf, &len, size, (sbyte*)*(int*)param);
+                AppendToBuffer(buf, &len, size, (sbyte*)equals);
+                AppendToBuffer(buf, &len, size, (sbyte*)*(int*)((nint)param + 4));
+                AppendToBuffer(buf, &len, size, (sbyte*)newline);
             }
         }
 

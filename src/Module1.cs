@@ -935,12 +935,12 @@ internal partial class Module1
         return c;
     }
 
-    internal static unsafe int wz(x509_lookup_st* ctx, int cmd, sbyte* str, int argl, sbyte** ret)
+    internal static unsafe int PemBundleLookupCtrl(x509_lookup_st* ctx, int cmd, sbyte* str, int argl, sbyte** ret)
     {
         if (cmd == 1 && argl == 1)
         {
             int result;
-            if (xa(ctx, str, 1) == 0)
+            if (AddPemBundle(ctx, str, 1) == 0)
             {
                 result = 0;
             }
@@ -955,14 +955,14 @@ internal partial class Module1
         return 0;
     }
 
-    internal static unsafe int xb(x509_store_st* ctx, sbyte* str)
+    internal static unsafe int LoadStoreFromMemory(x509_store_st* ctx, sbyte* str)
     {
         if (str == null)
         {
             return 1;
         }
 
-        x509_lookup_st* lookup = X509_STORE_add_lookup(ctx, wy());
+        x509_lookup_st* lookup = X509_STORE_add_lookup(ctx, PemBundleLookupMethod());
 
         if (lookup == null)
         {
@@ -984,7 +984,7 @@ internal partial class Module1
 
     internal static unsafe int SSL_CTX_load_verify_locations_mem(ssl_ctx_st* ctx, sbyte* str)
     {
-        return xb(SSL_CTX_get_cert_store(ctx), str);
+        return LoadStoreFromMemory(SSL_CTX_get_cert_store(ctx), str);
     }
 
     internal static unsafe _bstr_t* xc(_bstr_t* c, char* s)
@@ -1100,12 +1100,12 @@ internal partial class Module1
         ajk(ansi);
     }
 
-    internal static int xs(int min, int max)
+    internal static int RandomInRange(int min, int max)
     {
         return (rand() % (max - min + 1)) + min;
     }
 
-    internal static unsafe void xt(sbyte* dst, sbyte* src, int size)
+    internal static unsafe void CopyBounded(sbyte* dst, sbyte* src, int size)
     {
         if ((int)strlen(src) < size)
         {
@@ -1118,7 +1118,7 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe void xu(sbyte* dst, sbyte* src, int size)
+    internal static unsafe void AppendBounded(sbyte* dst, sbyte* src, int size)
     {
         int space;
 
@@ -1141,7 +1141,7 @@ internal partial class Module1
         *(sbyte*)((nint)dst + size - 1) = 0;
     }
 
-    internal static unsafe void xv(_TCLinkCon* c, sbyte* name, sbyte* value)
+    internal static unsafe void AddReplyParam(_TCLinkCon* c, sbyte* name, sbyte* value)
     {
         if (*name == 0 || *value == 0)
         {
@@ -1156,7 +1156,7 @@ internal partial class Module1
         *(int*)((nint)c + 32) = (int)param;
     }
 
-    internal static unsafe int xw(_TCLinkCon* c, sbyte* @string)
+    internal static unsafe int ParseReplyLine(_TCLinkCon* c, sbyte* @string)
     {
         sbyte* value = strchr(@string, 61);
 
@@ -1166,12 +1166,12 @@ internal partial class Module1
         }
 
         *value = 0;
-        xv(c, @string, (sbyte*)((nint)value + 1));
+        AddReplyParam(c, @string, (sbyte*)((nint)value + 1));
 
         return 1;
     }
 
-    internal static unsafe void xx(_TCLinkCon* c)
+    internal static unsafe void FreeRequestParams(_TCLinkCon* c)
     {
         param_data* value = (param_data*)*(int*)((nint)c + 24);
 
@@ -1196,7 +1196,7 @@ internal partial class Module1
         *(int*)((nint)c + 24) = 0;
     }
 
-    internal static unsafe void xy(_TCLinkCon* c)
+    internal static unsafe void FreeReplyParams(_TCLinkCon* c)
     {
         param_data* value = (param_data*)*(int*)((nint)c + 32);
 
@@ -1220,7 +1220,7 @@ internal partial class Module1
         *(int*)((nint)c + 32) = 0;
     }
 
-    internal static unsafe int yd(_TCLinkCon* c, sbyte* @string)
+    internal static unsafe int WriteString(_TCLinkCon* c, sbyte* @string)
     {
         int result;
         if (SSL_write((ssl_st*)*(int*)((nint)c + 20), @string, (int)strlen(@string)) > 0)
@@ -1235,7 +1235,7 @@ internal partial class Module1
         return result;
     }
 
-    internal static unsafe int yf(_TCLinkCon* c)
+    internal static unsafe int CloseConnection(_TCLinkCon* c)
     {
         ssl_st* ssl = (ssl_st*)*(int*)((nint)c + 20);
 
@@ -1273,7 +1273,7 @@ internal partial class Module1
         return 1;
     }
 
-    internal static unsafe void yg(sbyte* buf, int* len, int size, sbyte* @add)
+    internal static unsafe void AppendToBuffer(sbyte* buf, int* len, int size, sbyte* @add)
     {
         int addLength = (int)strlen(@add);
         int current = *len;
@@ -1311,7 +1311,7 @@ internal partial class Module1
         *(long*)((nint)con + 48) = 0L;
         *(int*)((nint)con + 56) = -1;
         *(int*)((nint)con + 60) = (int)strdup(tclink_ca_bundle);
-        *(int*)((nint)con + 64) = (int)lz;
+        *(int*)((nint)con + 64) = (int)certificate_check;
         *(int*)((nint)con + 68) = 1;
 
         return (void*)con;
@@ -1325,7 +1325,7 @@ internal partial class Module1
         {
             if (stricmp(name, (sbyte*)*(int*)param) == 0)
             {
-                xt(value, (sbyte*)*(int*)((nint)param + 4), 256);
+                CopyBounded(value, (sbyte*)*(int*)((nint)param + 4), 256);
 
                 return value;
             }
@@ -1343,9 +1343,9 @@ internal partial class Module1
             return;
         }
 
-        xx((_TCLinkCon*)handle);
-        xy((_TCLinkCon*)handle);
-        yf((_TCLinkCon*)handle);
+        FreeRequestParams((_TCLinkCon*)handle);
+        FreeReplyParams((_TCLinkCon*)handle);
+        CloseConnection((_TCLinkCon*)handle);
 
         void* first = (void*)*(int*)handle;
 

@@ -109,7 +109,7 @@ public unsafe class LinkTests
     {
         void* link = Module1.TCLinkCreate();
         IntPtr line = Marshal.StringToHGlobalAnsi("no pair here");
-        Assert.Equal(0, Module1.xw((_TCLinkCon*)link, (sbyte*)line));
+        Assert.Equal(0, Module1.ParseReplyLine((_TCLinkCon*)link, (sbyte*)line));
         Marshal.FreeHGlobal(line);
         Assert.Empty(Entire(link));
         Module1.TCLinkDestroy(link);
