@@ -136,11 +136,11 @@ internal partial class Module1
     {
         if (fLock != null)
         {
-            zh((ATL.CAtlModule*)_Module);
+            CAtlModule_Lock((ATL.CAtlModule*)_Module);
         }
         else
         {
-            zi((ATL.CAtlModule*)_Module);
+            CAtlModule_Unlock((ATL.CAtlModule*)_Module);
         }
 
         return 0;
@@ -159,7 +159,7 @@ internal partial class Module1
         *(int*)((nint)link + 4) = 0;
         *(int*)((nint)link + 8) = (int)TCLinkCreate();
         *(int*)((nint)link + 12) = 0;
-        zh((ATL.CAtlModule*)_Module);
+        CAtlModule_Lock((ATL.CAtlModule*)_Module);
 
         CTClink_InternalAddRef((ATL.CComObjectRootEx*)link);
         int hr = CTClink_QueryInterface(link, riid, ppv);
@@ -203,7 +203,7 @@ internal partial class Module1
         {
             CTClink_dtor((CTClink*)c);
             free(c);
-            zi((ATL.CAtlModule*)_Module);
+            CAtlModule_Unlock((ATL.CAtlModule*)_Module);
         }
 
         return count;

@@ -256,7 +256,7 @@ internal partial class Module1
         _Module = null;
     }
 
-    internal static unsafe void zg(ATL.CAtlModule* c)
+    internal static unsafe void CAtlModule_dtor(ATL.CAtlModule* c)
     {
         if (*(int*)((nint)c + 4) != 0)
         {
@@ -334,7 +334,7 @@ internal partial class Module1
                 ObjectMap = BuildObjectMap();
             }
 
-            int result = zs(_Module, hInstance, dwReason, lpReserved, ObjectMap, (_GUID*)((nint)ObjectMap + 88));
+            int result = CComModule_DllMain(_Module, hInstance, dwReason, lpReserved, ObjectMap, (_GUID*)((nint)ObjectMap + 88));
 
             if (dwReason == 1 && result != 0)
             {
@@ -358,7 +358,7 @@ internal partial class Module1
         AFX_MAINTAIN_STATE2 state;
         ajo(&state, AfxGetStaticModuleState());
 
-        int result = (AfxDllCanUnloadNow() == 0 && zj((ATL.CAtlModule*)_Module) == 0) ? 0 : 1;
+        int result = (AfxDllCanUnloadNow() == 0 && CAtlModule_GetLockCount((ATL.CAtlModule*)_Module) == 0) ? 0 : 1;
 
         ajp(&state);
 
@@ -398,11 +398,11 @@ internal partial class Module1
 
     internal static unsafe int DllRegisterServer()
     {
-        return zr(_Module, 101u, 1, null);
+        return CComModule_UpdateRegistryFromResourceS(_Module, 101u, 1, null);
     }
 
     internal static unsafe int DllUnregisterServer()
     {
-        return zr(_Module, 101u, 0, null);
+        return CComModule_UpdateRegistryFromResourceS(_Module, 101u, 0, null);
     }
 }

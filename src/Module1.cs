@@ -1652,17 +1652,17 @@ internal partial class Module1
         return c;
     }
 
-    internal static unsafe int zh(ATL.CAtlModule* c)
+    internal static unsafe int CAtlModule_Lock(ATL.CAtlModule* c)
     {
         return InterlockedIncrement((int*)((nint)c + 8));
     }
 
-    internal static unsafe int zi(ATL.CAtlModule* c)
+    internal static unsafe int CAtlModule_Unlock(ATL.CAtlModule* c)
     {
         return InterlockedDecrement((int*)((nint)c + 8));
     }
 
-    internal static unsafe int zj(ATL.CAtlModule* c)
+    internal static unsafe int CAtlModule_GetLockCount(ATL.CAtlModule* c)
     {
         return *(int*)((nint)c + 8);
     }
@@ -1716,27 +1716,27 @@ internal partial class Module1
         return c;
     }
 
-    internal static unsafe int zq(ATL.CComModule* c, sbyte* lpszRes, int bRegister, ATL._ATL_REGMAP_ENTRY* pMapEntries)
+    internal static unsafe int CComModule_UpdateRegistryFromResourceD(ATL.CComModule* c, sbyte* lpszRes, int bRegister, ATL._ATL_REGMAP_ENTRY* pMapEntries)
     {
         return unchecked((int)0x80004005);
     }
 
-    internal static unsafe int zq(ATL.CComModule* c, uint nResID, int bRegister, ATL._ATL_REGMAP_ENTRY* pMapEntries)
+    internal static unsafe int CComModule_UpdateRegistryFromResourceD(ATL.CComModule* c, uint nResID, int bRegister, ATL._ATL_REGMAP_ENTRY* pMapEntries)
     {
         return unchecked((int)0x80004005);
     }
 
-    internal static unsafe int zr(ATL.CComModule* c, sbyte* lpszRes, int bRegister, ATL._ATL_REGMAP_ENTRY* pMapEntries)
+    internal static unsafe int CComModule_UpdateRegistryFromResourceS(ATL.CComModule* c, sbyte* lpszRes, int bRegister, ATL._ATL_REGMAP_ENTRY* pMapEntries)
     {
-        return abo((ATL.CAtlModule*)c, lpszRes, bRegister, pMapEntries);
+        return CAtlModule_UpdateRegistryFromResourceS((ATL.CAtlModule*)c, lpszRes, bRegister, pMapEntries);
     }
 
-    internal static unsafe int zr(ATL.CComModule* c, uint nResID, int bRegister, ATL._ATL_REGMAP_ENTRY* pMapEntries)
+    internal static unsafe int CComModule_UpdateRegistryFromResourceS(ATL.CComModule* c, uint nResID, int bRegister, ATL._ATL_REGMAP_ENTRY* pMapEntries)
     {
-        return abo((ATL.CAtlModule*)c, nResID, bRegister, pMapEntries);
+        return CAtlModule_UpdateRegistryFromResourceS((ATL.CAtlModule*)c, nResID, bRegister, pMapEntries);
     }
 
-    internal static unsafe int zs(ATL.CComModule* c, HINSTANCE__* hInstance, uint dwReason, void* __unnamed002, ATL._ATL_OBJMAP_ENTRY30* pObjMap, _GUID* pLibID)
+    internal static unsafe int CComModule_DllMain(ATL.CComModule* c, HINSTANCE__* hInstance, uint dwReason, void* __unnamed002, ATL._ATL_OBJMAP_ENTRY30* pObjMap, _GUID* pLibID)
     {
         if (dwReason == 1)
         {
@@ -1762,7 +1762,7 @@ internal partial class Module1
 
     internal static unsafe void zu(ATL.ap* c)
     {
-        zg((ATL.CAtlModule*)c);
+        CAtlModule_dtor((ATL.CAtlModule*)c);
     }
 
     internal static unsafe void zv(ATL.CRegKey* c)
@@ -1881,7 +1881,7 @@ internal partial class Module1
     {
         int length = (int)((nint)CharNextA(pch) - (nint)pch);
 
-        return aak(c, pch, length);
+        return CParseBuffer_AddChars(c, pch, length);
     }
 
     internal static unsafe int aan(ATL.CRegObject* c, _GUID* h, void** p)

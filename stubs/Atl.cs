@@ -6,7 +6,7 @@ using System.Runtime.InteropServices;
 internal partial class Module1
 {
     // Interface pointers: slot 1 AddRef, slot 2 Release of the object's table.
-    internal static unsafe uint vh(void* p, int slot)
+    internal static unsafe uint CallCountEntry(void* p, int slot)
     {
         return ((delegate*<void*, uint>)(*(int**)p)[slot])(p);
     }
@@ -18,7 +18,7 @@ internal partial class Module1
         if (p != null)
         {
             *(int*)c = 0;
-            vh(p, 2);
+            CallCountEntry(p, 2);
         }
     }
 
@@ -28,7 +28,7 @@ internal partial class Module1
 
         if (p != null)
         {
-            vh(p, 2);
+            CallCountEntry(p, 2);
         }
     }
 
@@ -36,7 +36,7 @@ internal partial class Module1
     {
         if (lp != 0)
         {
-            vh((void*)lp, 1);
+            CallCountEntry((void*)lp, 1);
         }
 
         void* old = (void*)*(int*)c;
@@ -44,7 +44,7 @@ internal partial class Module1
 
         if (old != null)
         {
-            vh(old, 2);
+            CallCountEntry(old, 2);
         }
     }
 
@@ -109,7 +109,7 @@ internal partial class Module1
         return -1;
     }
 
-    internal static unsafe int aak(ATL.CRegParser.CParseBuffer* c, sbyte* pch, int nChars)
+    internal static unsafe int CParseBuffer_AddChars(ATL.CRegParser.CParseBuffer* c, sbyte* pch, int nChars)
     {
         int pos = *(int*)c;
         int size = *(int*)((nint)c + 4);
@@ -137,7 +137,7 @@ internal partial class Module1
 
     // CAtlModule::UpdateRegistryFromResourceS: expands the module's registry script (resource type
     // REGISTRY) through a CRegObject's expansion map, checks all of it, then writes or removes its keys.
-    internal static unsafe int abo(ATL.CAtlModule* c, sbyte* lpszRes, int bRegister, ATL._ATL_REGMAP_ENTRY* pMapEntries)
+    internal static unsafe int CAtlModule_UpdateRegistryFromResourceS(ATL.CAtlModule* c, sbyte* lpszRes, int bRegister, ATL._ATL_REGMAP_ENTRY* pMapEntries)
     {
         ATL.CRegObject ro;
         ATL.ay* map = (ATL.ay*)((nint)(&ro) + 4);
@@ -146,11 +146,11 @@ internal partial class Module1
         HINSTANCE__* instance = (HINSTANCE__*)*(int*)((nint)c + 44);
         sbyte* path = stackalloc sbyte[520];
         GetModuleFileNameA(instance, path, 520);
-        ala(map, "MODULE", path, true);
+        AddReplacement(map, "MODULE", path, true);
 
         for (ATL._ATL_REGMAP_ENTRY* entry = pMapEntries; entry != null && *(int*)entry != 0; entry = (ATL._ATL_REGMAP_ENTRY*)((nint)entry + 8))
         {
-            ala(map, new string((char*)*(int*)entry), (sbyte*)Marshal.StringToHGlobalAnsi(new string((char*)*(int*)((nint)entry + 4))), false);
+            AddReplacement(map, new string((char*)*(int*)entry), (sbyte*)Marshal.StringToHGlobalAnsi(new string((char*)*(int*)((nint)entry + 4))), false);
         }
 
         int hr = unchecked((int)0x80070716);
@@ -164,16 +164,16 @@ internal partial class Module1
             ATL.CRegParser.CParseBuffer buffer;
             aai(&buffer, (int)SizeofResource(instance, resource) * 2);
 
-            hr = alb(map, script, &buffer);
+            hr = PreProcessBuffer(map, script, &buffer);
 
             if (hr >= 0)
             {
                 sbyte* text = (sbyte*)*(int*)((nint)(&buffer) + 8);
-                hr = alc(text, bRegister, false);
+                hr = RegisterBuffer(text, bRegister, false);
 
                 if (hr >= 0)
                 {
-                    hr = alc(text, bRegister, true);
+                    hr = RegisterBuffer(text, bRegister, true);
                 }
             }
 
@@ -187,7 +187,7 @@ internal partial class Module1
     }
 
     // AddReplacement: the key as new[] ANSI, the value as new[] wide text; the module's path has its quotes doubled.
-    internal static unsafe void ala(ATL.ay* map, string key, sbyte* value, bool quote)
+    internal static unsafe void AddReplacement(ATL.ay* map, string key, sbyte* value, bool quote)
     {
         sbyte* k = (sbyte*)ajr((uint)key.Length + 1);
         for (int i = 0; i < key.Length; i++)
@@ -214,7 +214,7 @@ internal partial class Module1
     }
 
     // PreProcessBuffer: copies the script into the parse buffer, each %NAME% replaced from the map, %% as %.
-    internal static unsafe int alb(ATL.ay* map, sbyte* script, ATL.CRegParser.CParseBuffer* buffer)
+    internal static unsafe int PreProcessBuffer(ATL.ay* map, sbyte* script, ATL.CRegParser.CParseBuffer* buffer)
     {
         sbyte* ansi = stackalloc sbyte[2048];
 
@@ -251,7 +251,7 @@ internal partial class Module1
             }
 
             WideCharToMultiByte(0, 0, value, -1, ansi, 2048, null, null);
-            aak(buffer, ansi, (int)strlen(ansi));
+            CParseBuffer_AddChars(buffer, ansi, (int)strlen(ansi));
             pch = end;
         }
 
@@ -259,12 +259,12 @@ internal partial class Module1
     }
 
     // RegisterBuffer: each root key and its braces; with write false only the syntax is checked.
-    internal static unsafe int alc(sbyte* text, int bRegister, bool write)
+    internal static unsafe int RegisterBuffer(sbyte* text, int bRegister, bool write)
     {
         sbyte* cur = text;
         string token;
 
-        while ((token = ald(ref cur)) != null)
+        while ((token = NextToken(ref cur)) != null)
         {
             int root;
 
@@ -277,12 +277,12 @@ internal partial class Module1
                 default: return unchecked((int)0x80020009);
             }
 
-            if (ald(ref cur) != "{")
+            if (NextToken(ref cur) != "{")
             {
                 return unchecked((int)0x80020009);
             }
 
-            int hr = ale(ref cur, write ? root : 0, bRegister != 0, write);
+            int hr = RegisterSubkeys(ref cur, write ? root : 0, bRegister != 0, write);
 
             if (hr < 0)
             {
@@ -294,7 +294,7 @@ internal partial class Module1
     }
 
     // The next token: a quoted string ('' inside it is one quote), or what stands up to white space.
-    internal static unsafe string ald(ref sbyte* cur)
+    internal static unsafe string NextToken(ref sbyte* cur)
     {
         while (*cur != 0 && abe(null, *cur) != 0)
         {
@@ -344,10 +344,10 @@ internal partial class Module1
     }
 
     // A value after '=': s 'text' or d 'number'; null when it is not one.
-    internal static unsafe string alf(ref sbyte* cur, out uint type)
+    internal static unsafe string NextValue(ref sbyte* cur, out uint type)
     {
-        string kind = ald(ref cur);
-        string value = ald(ref cur);
+        string kind = NextToken(ref cur);
+        string value = NextToken(ref cur);
         type = kind == "s" ? 1u : kind == "d" ? 4u : 0u;
 
         if (type == 0 || value == null || !value.StartsWith("'") || (type == 4 && !uint.TryParse(value.Substring(1), out _)))
@@ -358,7 +358,7 @@ internal partial class Module1
         return value.Substring(1);
     }
 
-    internal static unsafe void alg(ATL.CRegKey* key, string name, string value, uint type)
+    internal static unsafe void SetValue(ATL.CRegKey* key, string name, string value, uint type)
     {
         sbyte* n = name == null ? null : (sbyte*)Marshal.StringToHGlobalAnsi(name);
 
@@ -381,7 +381,7 @@ internal partial class Module1
     }
 
     // RecurseDeleteKey: the key's subkeys first, then the key.
-    internal static unsafe int alh(int parent, sbyte* name)
+    internal static unsafe int RecurseDeleteKey(int parent, sbyte* name)
     {
         HKEY__* key;
 
@@ -395,7 +395,7 @@ internal partial class Module1
 
         while (RegEnumKeyExA(key, 0, sub, &length, null, null, null, null) == 0)
         {
-            if (alh((int)key, sub) != 0)
+            if (RecurseDeleteKey((int)key, sub) != 0)
             {
                 break;
             }
@@ -412,13 +412,13 @@ internal partial class Module1
     }
 
     // RegisterSubkeys: the keys and values inside one pair of braces, under parent (0 when not writing).
-    internal static unsafe int ale(ref sbyte* cur, int parent, bool register, bool write)
+    internal static unsafe int RegisterSubkeys(ref sbyte* cur, int parent, bool register, bool write)
     {
         const int syntax = unchecked((int)0x80020009);
 
         while (true)
         {
-            string token = ald(ref cur);
+            string token = NextToken(ref cur);
 
             if (token == null || token == "\0" || token == "=" || token == "{")
             {
@@ -437,7 +437,7 @@ internal partial class Module1
                 noRemove |= token == "NoRemove";
                 forceRemove |= token == "ForceRemove";
                 delete |= token == "Delete";
-                token = ald(ref cur);
+                token = NextToken(ref cur);
             }
 
             if (token == null || token == "}" || token == "{" || token == "=")
@@ -449,10 +449,10 @@ internal partial class Module1
 
             if (token == "val")
             {
-                string valueName = ald(ref cur);
+                string valueName = NextToken(ref cur);
                 string value;
 
-                if (valueName == null || ald(ref cur) != "=" || (value = alf(ref cur, out type)) == null)
+                if (valueName == null || NextToken(ref cur) != "=" || (value = NextValue(ref cur, out type)) == null)
                 {
                     return syntax;
                 }
@@ -464,7 +464,7 @@ internal partial class Module1
 
                     if (register)
                     {
-                        alg(&holder, valueName.TrimStart('\''), value, type);
+                        SetValue(&holder, valueName.TrimStart('\''), value, type);
                     }
                     else
                     {
@@ -481,19 +481,19 @@ internal partial class Module1
             string defaultValue = null;
             uint defaultType = 0;
             sbyte* peek = cur;
-            string next = ald(ref peek);
+            string next = NextToken(ref peek);
 
             if (next == "=")
             {
                 cur = peek;
 
-                if ((defaultValue = alf(ref cur, out defaultType)) == null)
+                if ((defaultValue = NextValue(ref cur, out defaultType)) == null)
                 {
                     return syntax;
                 }
 
                 peek = cur;
-                next = ald(ref peek);
+                next = NextToken(ref peek);
             }
 
             bool hasBraces = next == "{";
@@ -514,7 +514,7 @@ internal partial class Module1
             {
                 if (forceRemove || delete)
                 {
-                    alh(parent, name);
+                    RecurseDeleteKey(parent, name);
                 }
 
                 if (!delete)
@@ -528,7 +528,7 @@ internal partial class Module1
 
                         if (defaultValue != null)
                         {
-                            alg(&key, null, defaultValue, defaultType);
+                            SetValue(&key, null, defaultValue, defaultType);
                         }
                     }
                 }
@@ -545,7 +545,7 @@ internal partial class Module1
 
             if (hasBraces)
             {
-                hr = ale(ref cur, *(int*)&key, register, write);
+                hr = RegisterSubkeys(ref cur, *(int*)&key, register, write);
             }
 
             if (write && !register && *(int*)&key != 0)
@@ -556,7 +556,7 @@ internal partial class Module1
 
                 if (forceRemove || (!noRemove && subkeys == 0))
                 {
-                    alh(parent, name);
+                    RecurseDeleteKey(parent, name);
                 }
             }
 
@@ -570,8 +570,8 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe int abo(ATL.CAtlModule* c, uint nResID, int bRegister, ATL._ATL_REGMAP_ENTRY* pMapEntries)
+    internal static unsafe int CAtlModule_UpdateRegistryFromResourceS(ATL.CAtlModule* c, uint nResID, int bRegister, ATL._ATL_REGMAP_ENTRY* pMapEntries)
     {
-        return abo(c, (sbyte*)nResID, bRegister, pMapEntries);
+        return CAtlModule_UpdateRegistryFromResourceS(c, (sbyte*)nResID, bRegister, pMapEntries);
     }
 }

@@ -49,7 +49,7 @@ public unsafe class RegistryTests
         {
             File.WriteAllText(script, text);
             IntPtr name = Marshal.StringToHGlobalAnsi("BROKEN");
-            Assert.Equal(unchecked((int)0x80020009), Module1.zr(Module1._Module, (sbyte*)name, 1, null));
+            Assert.Equal(unchecked((int)0x80020009), Module1.CComModule_UpdateRegistryFromResourceS(Module1._Module, (sbyte*)name, 1, null));
             Marshal.FreeHGlobal(name);
             Assert.Equal(before, Lines());
         }
