@@ -290,13 +290,13 @@ internal partial class Module1
     {
         _bstr_t n;
         _bstr_t v;
-        xc(&n, (char*)name);
-        xc(&v, (char*)value);
+        _bstr_t_ctor(&n, (char*)name);
+        _bstr_t_ctor(&v, (char*)value);
 
-        TCLinkPushParam((void*)*(int*)((nint)c + 8), xi((_bstr_t.Data_t*)*(int*)&n), xi((_bstr_t.Data_t*)*(int*)&v));
+        TCLinkPushParam((void*)*(int*)((nint)c + 8), Data_t_GetString((_bstr_t.Data_t*)*(int*)&n), Data_t_GetString((_bstr_t.Data_t*)*(int*)&v));
 
-        xd(&v);
-        xd(&n);
+        _bstr_t_dtor(&v);
+        _bstr_t_dtor(&n);
 
         return 0;
     }
@@ -316,16 +316,16 @@ internal partial class Module1
         }
 
         _bstr_t n;
-        xc(&n, (char*)name);
+        _bstr_t_ctor(&n, (char*)name);
 
         sbyte* buf = stackalloc sbyte[256];
 
-        if (TCLinkGetResponse((void*)*(int*)((nint)c + 8), xi((_bstr_t.Data_t*)*(int*)&n), buf) == null)
+        if (TCLinkGetResponse((void*)*(int*)((nint)c + 8), Data_t_GetString((_bstr_t.Data_t*)*(int*)&n), buf) == null)
         {
             *buf = 0;
         }
 
-        xd(&n);
+        _bstr_t_dtor(&n);
         *(int*)value = (int)AnsiToBSTR(buf);
 
         return 0;
@@ -349,14 +349,14 @@ internal partial class Module1
     // An ANSI reply into a new BSTR, through CA2W and CComBSTR.
     internal static unsafe char* AnsiToBSTR(sbyte* text)
     {
-        ATL.ao wide;
-        ajl(&wide, text);
+        ATL.CA2W wide;
+        CA2W_ctor(&wide, text);
 
         ATL.CComBSTR result;
         *(int*)&result = 0;
-        yx(&result, SysAllocString(ajn(&wide)));
+        CComBSTR_Attach(&result, SysAllocString(CA2W_op_LPWSTR(&wide)));
 
-        ajm(&wide);
+        CA2W_dtor(&wide);
 
         return (char*)*(int*)&result;
     }

@@ -113,7 +113,7 @@ internal partial class Module1
     {
         theApp = (CTCLinkCOMApp*)malloc(256);
         memset(theApp, 0, 256);
-        aju((CWinApp*)theApp, null);
+        CWinApp_ctor((CWinApp*)theApp, null);
         _atexit_m((delegate*<void>)(&DestroyTheApp));
     }
 
@@ -338,11 +338,11 @@ internal partial class Module1
 
             if (dwReason == 1 && result != 0)
             {
-                result = ajv((CWinApp*)theApp);
+                result = CWinApp_InitInstance((CWinApp*)theApp);
             }
             else if (dwReason == 0)
             {
-                ajw((CWinApp*)theApp);
+                CWinApp_ExitInstance((CWinApp*)theApp);
             }
 
             return result;
@@ -356,11 +356,11 @@ internal partial class Module1
     internal static unsafe int DllCanUnloadNow()
     {
         AFX_MAINTAIN_STATE2 state;
-        ajo(&state, AfxGetStaticModuleState());
+        AFX_MAINTAIN_STATE2_ctor(&state, AfxGetStaticModuleState());
 
         int result = (AfxDllCanUnloadNow() == 0 && CAtlModule_GetLockCount((ATL.CAtlModule*)_Module) == 0) ? 0 : 1;
 
-        ajp(&state);
+        AFX_MAINTAIN_STATE2_dtor(&state);
 
         return result;
     }

@@ -113,7 +113,7 @@ internal partial class Module1
     [DllImport("MSVCR100.dll", EntryPoint = "??_V@YAXPAX@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe void ajk(void* p0);
+    internal static extern unsafe void delete_array(void* p0);
 
     [DllImport("LIBEAY32.dll", EntryPoint = "BIO_write", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
@@ -153,17 +153,17 @@ internal partial class Module1
     [DllImport("mfc100.dll", EntryPoint = "??0CA2W@ATL@@QAE@PBD@Z", CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe ATL.ao* ajl(ATL.ao* p0, sbyte* p1);
+    internal static extern unsafe ATL.CA2W* CA2W_ctor(ATL.CA2W* p0, sbyte* p1);
 
     [DllImport("mfc100.dll", EntryPoint = "??1CA2W@ATL@@QAE@XZ", CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe void ajm(ATL.ao* p0);
+    internal static extern unsafe void CA2W_dtor(ATL.CA2W* p0);
 
     [DllImport("mfc100.dll", EntryPoint = "??BCA2W@ATL@@QBEPA_WXZ", CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe char* ajn(ATL.ao* p0);
+    internal static extern unsafe char* CA2W_op_LPWSTR(ATL.CA2W* p0);
 
     [DllImport("MSVCR100.dll", EntryPoint = "??2@YAPAXI@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
@@ -178,12 +178,12 @@ internal partial class Module1
     [DllImport("mfc100.dll", EntryPoint = "??0AFX_MAINTAIN_STATE2@@QAE@PAVAFX_MODULE_STATE@@@Z", CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe AFX_MAINTAIN_STATE2* ajo(AFX_MAINTAIN_STATE2* p0, AFX_MODULE_STATE* p1);
+    internal static extern unsafe AFX_MAINTAIN_STATE2* AFX_MAINTAIN_STATE2_ctor(AFX_MAINTAIN_STATE2* p0, AFX_MODULE_STATE* p1);
 
     [DllImport("mfc100.dll", EntryPoint = "??1AFX_MAINTAIN_STATE2@@QAE@XZ", CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe void ajp(AFX_MAINTAIN_STATE2* p0);
+    internal static extern unsafe void AFX_MAINTAIN_STATE2_dtor(AFX_MAINTAIN_STATE2* p0);
 
     [DllImport("comsuppw.dll", EntryPoint = "?_com_issue_error@@YGXJ@Z", CallingConvention = CallingConvention.StdCall)]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
@@ -193,7 +193,7 @@ internal partial class Module1
     [DllImport("comsuppw.dll", EntryPoint = "?ConvertBSTRToString@_com_util@@YGPADPA_W@Z", CallingConvention = CallingConvention.StdCall)]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe sbyte* ajq(char* p0);
+    internal static extern unsafe sbyte* ConvertBSTRToString(char* p0);
 
     [DllImport("MSVCR100.dll", EntryPoint = "strcpy", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
@@ -213,7 +213,7 @@ internal partial class Module1
     [DllImport("MSVCR100.dll", EntryPoint = "??_U@YAPAXI@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe void* ajr(uint p0);
+    internal static extern unsafe void* new_array(uint p0);
 
     [DllImport("mfc100.dll", EntryPoint = "?AfxGetStaticModuleState@@YGPAVAFX_MODULE_STATE@@XZ", CallingConvention = CallingConvention.StdCall)]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
@@ -438,7 +438,7 @@ internal partial class Module1
     [DllImport("mfc100.dll", EntryPoint = "?AfxOleSetUserCtrl@@YGXH@Z", CallingConvention = CallingConvention.StdCall)]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
-    internal static extern void ajs([MarshalAs(UnmanagedType.U1)] bool p0);
+    internal static extern void AfxOleSetUserCtrl([MarshalAs(UnmanagedType.U1)] bool p0);
 
     [DllImport("ADVAPI32.dll", EntryPoint = "RegCloseKey", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
@@ -598,7 +598,7 @@ internal partial class Module1
     [DllImport("mfc100.dll", EntryPoint = "?Delete@CException@@QAEXXZ", CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe void ajt(CException* p0);
+    internal static extern unsafe void CException_Delete(CException* p0);
 
     [DllImport("KERNEL32.dll", EntryPoint = "LeaveCriticalSection", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
@@ -673,22 +673,22 @@ internal partial class Module1
     [DllImport("mfc100.dll", EntryPoint = "??0CWinApp@@QAE@PBD@Z", CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe CWinApp* aju(CWinApp* p0, sbyte* p1);
+    internal static extern unsafe CWinApp* CWinApp_ctor(CWinApp* p0, sbyte* p1);
 
     [DllImport("mfc100.dll", EntryPoint = "?InitInstance@CWinApp@@UAEHXZ", CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe int ajv(CWinApp* p0);
+    internal static extern unsafe int CWinApp_InitInstance(CWinApp* p0);
 
     [DllImport("mfc100.dll", EntryPoint = "?ExitInstance@CWinApp@@UAEHXZ", CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe int ajw(CWinApp* p0);
+    internal static extern unsafe int CWinApp_ExitInstance(CWinApp* p0);
 
     [DllImport("mfc100.dll", EntryPoint = "??1CWinApp@@UAE@XZ", CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe void ajx(CWinApp* p0);
+    internal static extern unsafe void CWinApp_dtor(CWinApp* p0);
 
     [DllImport("OLEAUT32.dll", EntryPoint = "LoadTypeLib", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
@@ -987,7 +987,7 @@ internal partial class Module1
         return LoadStoreFromMemory(SSL_CTX_get_cert_store(ctx), str);
     }
 
-    internal static unsafe _bstr_t* xc(_bstr_t* c, char* s)
+    internal static unsafe _bstr_t* _bstr_t_ctor(_bstr_t* c, char* s)
     {
         _bstr_t.Data_t* data;
 
@@ -998,7 +998,7 @@ internal partial class Module1
         {
             if (block != null)
             {
-                data = xg(block, s);
+                data = Data_t_ctor(block, s);
             }
             else
             {
@@ -1025,23 +1025,23 @@ internal partial class Module1
         return c;
     }
 
-    internal static unsafe void xd(_bstr_t* c)
+    internal static unsafe void _bstr_t_dtor(_bstr_t* c)
     {
-        xf(c);
+        _bstr_t__Free(c);
     }
 
-    internal static unsafe void xf(_bstr_t* c)
+    internal static unsafe void _bstr_t__Free(_bstr_t* c)
     {
         _bstr_t.Data_t* data = (_bstr_t.Data_t*)*(int*)c;
 
         if (data != null)
         {
-            xh(data);
+            Data_t_Release(data);
             *(int*)c = 0;
         }
     }
 
-    internal static unsafe _bstr_t.Data_t* xg(_bstr_t.Data_t* c, char* s)
+    internal static unsafe _bstr_t.Data_t* Data_t_ctor(_bstr_t.Data_t* c, char* s)
     {
         *(int*)((nint)c + 4) = 0;
         *(int*)((nint)c + 8) = 1;
@@ -1058,30 +1058,30 @@ internal partial class Module1
         return c;
     }
 
-    internal static unsafe uint xh(_bstr_t.Data_t* c)
+    internal static unsafe uint Data_t_Release(_bstr_t.Data_t* c)
     {
         uint count = (uint)InterlockedDecrement((int*)((nint)c + 8));
 
         if (count == 0 && c != null)
         {
-            xj(c);
+            Data_t__Free(c);
             delete(c);
         }
 
         return count;
     }
 
-    internal static unsafe sbyte* xi(_bstr_t.Data_t* c)
+    internal static unsafe sbyte* Data_t_GetString(_bstr_t.Data_t* c)
     {
         if (*(int*)((nint)c + 4) == 0)
         {
-            *(int*)((nint)c + 4) = (int)ajq((char*)*(int*)c);
+            *(int*)((nint)c + 4) = (int)ConvertBSTRToString((char*)*(int*)c);
         }
 
         return (sbyte*)*(int*)((nint)c + 4);
     }
 
-    internal static unsafe void xj(_bstr_t.Data_t* c)
+    internal static unsafe void Data_t__Free(_bstr_t.Data_t* c)
     {
         char* text = (char*)*(int*)c;
 
@@ -1097,7 +1097,7 @@ internal partial class Module1
             return;
         }
 
-        ajk(ansi);
+        delete_array(ansi);
     }
 
     internal static int RandomInRange(int min, int max)
@@ -1592,7 +1592,7 @@ internal partial class Module1
         return hr;
     }
 
-    internal static unsafe void yx(ATL.CComBSTR* c, char* src)
+    internal static unsafe void CComBSTR_Attach(ATL.CComBSTR* c, char* src)
     {
         char* current = (char*)*(int*)c;
 
@@ -1839,8 +1839,8 @@ internal partial class Module1
 
             do
             {
-                ajk((void*)*(int*)ads((ATL.ay*)c, index));
-                ajk((void*)*(int*)adt((ATL.ay*)c, index));
+                delete_array((void*)*(int*)ads((ATL.ay*)c, index));
+                delete_array((void*)*(int*)adt((ATL.ay*)c, index));
                 index = index + 1;
             }
             while (index < *(int*)((nint)c + 8));
@@ -2265,13 +2265,13 @@ internal partial class Module1
 
     internal static unsafe void adu(ATL.bb* c)
     {
-        ajk((void*)*(int*)c);
+        delete_array((void*)*(int*)c);
         *(int*)c = 0;
     }
 
     internal static unsafe void adv(ATL.bc* c)
     {
-        ajk((void*)*(int*)c);
+        delete_array((void*)*(int*)c);
         *(int*)c = 0;
     }
 
@@ -2523,7 +2523,7 @@ internal partial class Module1
 
     internal static unsafe void afl(CTCLinkCOMApp* c)
     {
-        ajx((CWinApp*)c);
+        CWinApp_dtor((CWinApp*)c);
     }
 
     internal static unsafe sbyte* afp()

@@ -189,7 +189,7 @@ internal partial class Module1
     // AddReplacement: the key as new[] ANSI, the value as new[] wide text; the module's path has its quotes doubled.
     internal static unsafe void AddReplacement(ATL.ay* map, string key, sbyte* value, bool quote)
     {
-        sbyte* k = (sbyte*)ajr((uint)key.Length + 1);
+        sbyte* k = (sbyte*)new_array((uint)key.Length + 1);
         for (int i = 0; i < key.Length; i++)
         {
             k[i] = (sbyte)key[i];
@@ -198,16 +198,16 @@ internal partial class Module1
         k[key.Length] = 0;
 
         int length = (int)strlen(value) + 1;
-        char* wide = (char*)ajr((uint)length * 2);
+        char* wide = (char*)new_array((uint)length * 2);
         MultiByteToWideChar(0, 0, value, length, wide, length);
 
         char* v = wide;
 
         if (quote)
         {
-            v = (char*)ajr((uint)length * 4);
+            v = (char*)new_array((uint)length * 4);
             zm(v, (uint)length * 2, wide);
-            ajk(wide);
+            delete_array(wide);
         }
 
         adp(map, &k, &v);

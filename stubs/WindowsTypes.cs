@@ -76,7 +76,7 @@ namespace ATL
         }
     }
     [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct an { }
-    [StructLayout(LayoutKind.Sequential, Size = 132)] internal struct ao { }
+    [StructLayout(LayoutKind.Sequential, Size = 132)] internal struct CA2W { }
     internal struct aq { }
     internal struct at { }
     [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct au { }
