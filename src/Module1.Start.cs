@@ -91,7 +91,7 @@ internal partial class Module1
             _Module = (ATL.CComModule*)malloc(64);
             memset(_Module, 0, 64);
             adk((ATL.ap*)_Module);
-            wp();
+            RegisterModuleDestruction();
             ConstructTheApp();
             PostDllMain post;
             agz(&post);
@@ -249,7 +249,7 @@ internal partial class Module1
     }
 
     // _Module: constructed by the native initializers, destroyed by the exit list.
-    internal static unsafe void wq()
+    internal static unsafe void DestroyModule()
     {
         zu((ATL.ap*)_Module);
         free(_Module);

@@ -905,9 +905,9 @@ internal partial class Module1
         return 0;
     }
 
-    internal static unsafe void wp()
+    internal static unsafe void RegisterModuleDestruction()
     {
-        _atexit_m((delegate*<void>)(&wq));
+        _atexit_m((delegate*<void>)(&DestroyModule));
     }
 
     internal static unsafe HKEY__* wr(ATL.CRegKey* c)
@@ -1560,7 +1560,7 @@ internal partial class Module1
         return result;
     }
 
-    internal static int yu()
+    internal static int AtlHresultFromLastError()
     {
         uint error = GetLastError();
 
@@ -1577,7 +1577,7 @@ internal partial class Module1
         return hr;
     }
 
-    internal static int yv(uint nError)
+    internal static int AtlHresultFromWin32(uint nError)
     {
         int hr;
         if ((int)nError > 0)
@@ -1615,7 +1615,7 @@ internal partial class Module1
     {
     }
 
-    internal static unsafe int ze(_GUID* rguid1)
+    internal static unsafe int InlineIsEqualUnknown(_GUID* rguid1)
     {
         int result;
 
