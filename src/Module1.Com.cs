@@ -361,7 +361,7 @@ internal partial class Module1
         return (char*)*(int*)&result;
     }
 
-    // CComTypeInfoHolder::GetTI: the type information of the interface, from the registered type library.
+    // The type information of the interface, from the registered type library.
     internal static unsafe int CComTypeInfoHolder_GetTI(ATL.CComTypeInfoHolder* c, uint lcid)
     {
         if (*(int*)((nint)c + 12) != 0)

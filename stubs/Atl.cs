@@ -135,8 +135,8 @@ internal partial class Module1
         return 1;
     }
 
-    // CAtlModule::UpdateRegistryFromResourceS: expands the module's registry script (resource type
-    // REGISTRY) through a CRegObject's expansion map, checks all of it, then writes or removes its keys.
+    // Expands the module's registry script (resource type REGISTRY) through a CRegObject's expansion map,
+    // checks all of it, then writes or removes its keys.
     internal static unsafe int CAtlModule_UpdateRegistryFromResourceS(ATL.CAtlModule* c, sbyte* lpszRes, int bRegister, ATL._ATL_REGMAP_ENTRY* pMapEntries)
     {
         ATL.CRegObject ro;
@@ -186,7 +186,7 @@ internal partial class Module1
         return hr;
     }
 
-    // AddReplacement: the key as new[] ANSI, the value as new[] wide text; the module's path has its quotes doubled.
+    // The key as new[] ANSI, the value as new[] wide text; the module's path has its quotes doubled.
     internal static unsafe void AddReplacement(ATL.ay* map, string key, sbyte* value, bool quote)
     {
         sbyte* k = (sbyte*)new_array((uint)key.Length + 1);
@@ -213,7 +213,7 @@ internal partial class Module1
         adp(map, &k, &v);
     }
 
-    // PreProcessBuffer: copies the script into the parse buffer, each %NAME% replaced from the map, %% as %.
+    // Copies the script into the parse buffer, each %NAME% replaced from the map, %% as %.
     internal static unsafe int PreProcessBuffer(ATL.ay* map, sbyte* script, ATL.CRegParser.CParseBuffer* buffer)
     {
         sbyte* ansi = stackalloc sbyte[2048];
@@ -258,7 +258,7 @@ internal partial class Module1
         return 0;
     }
 
-    // RegisterBuffer: each root key and its braces; with write false only the syntax is checked.
+    // Each root key and its braces; with write false only the syntax is checked.
     internal static unsafe int RegisterBuffer(sbyte* text, int bRegister, bool write)
     {
         sbyte* cur = text;
@@ -380,7 +380,7 @@ internal partial class Module1
         }
     }
 
-    // RecurseDeleteKey: the key's subkeys first, then the key.
+    // The key's subkeys first, then the key.
     internal static unsafe int RecurseDeleteKey(int parent, sbyte* name)
     {
         HKEY__* key;
@@ -411,7 +411,7 @@ internal partial class Module1
         return zw(&holder, name);
     }
 
-    // RegisterSubkeys: the keys and values inside one pair of braces, under parent (0 when not writing).
+    // The keys and values inside one pair of braces, under parent (0 when not writing).
     internal static unsafe int RegisterSubkeys(ref sbyte* cur, int parent, bool register, bool write)
     {
         const int syntax = unchecked((int)0x80020009);
